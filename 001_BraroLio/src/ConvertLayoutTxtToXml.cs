@@ -1907,7 +1907,7 @@ namespace BraroLio
             if (campos.Length > 8)
             {
               enderMunicipioName = campos[8].Trim();
-              dbNfe.insertNomeCidadeImpressaoNFS_APG(enderCodMunicipio, enderMunicipioName);
+              dbNfe.insertNomeCidadeImpressaoNFS_RENLAVIO(enderCodMunicipio, enderMunicipioName);
             }
           }
           else if (campos[0].ToUpper().Equals("F"))

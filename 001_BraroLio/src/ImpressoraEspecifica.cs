@@ -1,4 +1,3 @@
-using BrisaNex;
 using MailBee;
 using MailBee.Mime;
 using Microsoft.VisualBasic;

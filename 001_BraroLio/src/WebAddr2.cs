@@ -17,7 +17,7 @@ namespace BraroLio
         /// </summary>
         public static string getAddrWWW2(string ambiente, string uf, int tipo)
         {
-            globalcs.Configs conf1 = globalcs.Configs.getConfs();
+            Configs conf1 = Configs.getConfs();
 
             // The state blocks are separate ifs, not an else-if chain. An unknown tipo reaches the
             // default break, leaves that block, fails every later state test and ends at the final

@@ -3,7 +3,6 @@ using System.Text;
 using System.Data.Odbc;
 using System.Data;
 using System.Xml;
-using DalsaNex;
 
 namespace BraroLio
 {

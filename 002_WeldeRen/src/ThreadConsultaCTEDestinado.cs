@@ -1,5 +1,6 @@
 using BraroLio;
 using Microsoft.VisualBasic;
+using FileIO = Microsoft.VisualBasic.FileIO;
 using System;
 using System.IO;
 using System.Net;

@@ -309,13 +309,13 @@ namespace WeldeRen
                             dbNfe.updateStatusNFS(idNota, "100", "Autorizado o uso da NFS", config);
                             dbNfe.updateXMLImpressaoNfs(idNota, a, config);
 
-                            if (File.Exists(config.dirOutputSoluma_ + "\\PS_NFs_FINAL_" + idNota + ".tmp"))
-                                File.Delete(config.dirOutputSoluma_ + "\\PS_NFs_FINAL_" + idNota + ".tmp");
-                            xmlInput.Save(config.dirOutputSoluma_ + "\\PS_NFs_FINAL_" + idNota + ".tmp");
+                            if (File.Exists(config.dirOutputValneno_ + "\\PS_NFs_FINAL_" + idNota + ".tmp"))
+                                File.Delete(config.dirOutputValneno_ + "\\PS_NFs_FINAL_" + idNota + ".tmp");
+                            xmlInput.Save(config.dirOutputValneno_ + "\\PS_NFs_FINAL_" + idNota + ".tmp");
 
-                            if (File.Exists(config.dirOutputSoluma_ + "\\PS_NFs_FINAL_" + idNota + ".xml"))
-                                File.Delete(config.dirOutputSoluma_ + "\\PS_NFs_FINAL_" + idNota + ".xml");
-                            Microsoft.VisualBasic.FileIO.FileSystem.RenameFile(config.dirOutputSoluma_ + "\\PS_NFs_FINAL_" + idNota + ".tmp", "PS_NFs_FINAL_" + idNota + ".xml");
+                            if (File.Exists(config.dirOutputValneno_ + "\\PS_NFs_FINAL_" + idNota + ".xml"))
+                                File.Delete(config.dirOutputValneno_ + "\\PS_NFs_FINAL_" + idNota + ".xml");
+                            Microsoft.VisualBasic.FileIO.FileSystem.RenameFile(config.dirOutputValneno_ + "\\PS_NFs_FINAL_" + idNota + ".tmp", "PS_NFs_FINAL_" + idNota + ".xml");
                         }
                     }
                 }

@@ -8,7 +8,6 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using Microsoft.Win32;
 using System.Resources;
-using BraroLio.WsDPEC;
 using System.Security.Cryptography;
 using System.Threading;
 using WeldeRen.SCEConsultaRFB;

@@ -8,7 +8,6 @@ using System;
 using System.Security.Cryptography.X509Certificates;
 using Microsoft.Win32;
 using System.Resources;
-using BraroLio.WsDPEC;
 using System.Security.Cryptography;
 using System.Threading;
 
@@ -284,7 +283,7 @@ namespace WeldeRen
 
                         #region envio
 
-                        NFeRecepcaoEvento4 wsdl = new NFeRecepcaoEvento4();
+                        NfeRecepcaoEvento.NFeRecepcaoEvento4 wsdl = new NfeRecepcaoEvento.NFeRecepcaoEvento4();
 
                         // The document node is passed, so the full envEvento is the request body.
                         XmlNode nodeEvento = xmldoc.DocumentElement.ParentNode;                        
