@@ -35,6 +35,7 @@ namespace WeldeRen
         private System.Threading.Thread thEnviaCartaCorrecao = null;
         private System.Threading.Thread thEnviaEmailCCe = null;
         private System.Threading.Thread thEpec = null;
+        private System.Threading.Thread thRenneVoAux = null;
         private System.Threading.Thread thConsultaNFDest = null;
         private System.Threading.Thread thProcessaNfeDestinada = null;
         private System.Threading.Thread thManifesta = null;
@@ -158,6 +159,9 @@ namespace WeldeRen
 
                 thEpec = new System.Threading.Thread(ThreadEnviEPEC.initThread);
                 thEpec.Start();
+
+                thRenneVoAux = new System.Threading.Thread(ThreadRenneVoAux.initThread);
+                thRenneVoAux.Start();
 
                 thConsultaNFDest = new System.Threading.Thread(ThreadConsultaNFDestinada.initThread);
                 thConsultaNFDest.Start();
@@ -401,6 +405,12 @@ namespace WeldeRen
             {
                 thEpec.Interrupt();
                 thEpec = null;
+            }
+
+            if (thRenneVoAux != null)
+            {
+                thRenneVoAux.Interrupt();
+                thRenneVoAux = null;
             }
 
             if (thConsultaNFDest != null)

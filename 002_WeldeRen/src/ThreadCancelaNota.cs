@@ -59,7 +59,7 @@ namespace WeldeRen
                         // Two characters taken from the access key; they are passed on as the last
                         // argument when the default endpoint is chosen.
                         String uf = chave.Substring(20, 2);
-                        String[] servicename = arquivo.Split('\\');
+                        String[] servicename = { Path.GetFileName(arquivo) };
                         String filename = servicename[servicename.Length - 1];
                         // The file name must be at least 35 characters long, or Substring throws.
                         // That exception ends the whole pass, and the file stays in place to be

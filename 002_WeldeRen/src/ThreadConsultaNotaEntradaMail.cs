@@ -304,8 +304,8 @@ namespace WeldeRen
         }
 
         /// <summary>
-        /// Builds the cancellation message but never sends it, and returns true once it has been
-        /// built. The pdf and cer parameters are not used.
+        /// Builds the cancellation message and sends it with the monitoring account; true once
+        /// sent. The pdf and cer parameters are not used.
         /// </summary>
         public static bool sendMailCancelamento(string xmlNota, string xmlCancelamento, string destinatario, string idNota, byte[] pdf, BraroLio.Certificado cer)
         {
@@ -436,6 +436,9 @@ namespace WeldeRen
                     }
                 }
 
+                System.Net.Mail.SmtpClient smtp = new System.Net.Mail.SmtpClient(c.smtpMonitoramento_, c.portaSmtpMonitoramento_);
+                smtp.Credentials = new System.Net.NetworkCredential(c.userMonitoramento_, c.passMonitoramento_);
+                smtp.Send(mensagem);
                 return true;
             }
             catch (Exception ex)

@@ -68,7 +68,7 @@ namespace WeldeRen
 
                         // Pega a origem do evento para determinar o grupo de eventos a ser vinculado
 
-                        string[] tmp = i.Split('\\');
+                        string[] tmp = { System.IO.Path.GetFileName(i) };
                         string tray = tmp[tmp.Length - 1];
                         // This depends on a fixed file-name layout. Position 34 holds the event
                         // origin, and positions 6 to 19 hold the sender's CNPJ. A name shorter

@@ -58,7 +58,7 @@ namespace WeldeRen
                         elemList = xmlDoc.GetElementsByTagName("retEnviNFe");
                         String versaoNota = elemList[0].Attributes.GetNamedItem("versao").Value;
 
-                        String[] ext = arq.Split('\\');
+                        String[] ext = { Path.GetFileName(arq) };
                         String cnpj = ext[ext.Length - 1];
                         // Takes 14 characters starting at offset 6 of the bare file name, so the
                         // name must carry the CNPJ at that position. Substring never returns null,

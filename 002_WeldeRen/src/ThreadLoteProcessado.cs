@@ -64,7 +64,7 @@ namespace WeldeRen
                         {
                             String nomeArqXMLPedRet = filePath.Replace(padrao, padraoPedido);
 
-                            string[] auxPath = filePath.Split('\\');
+                            string[] auxPath = { Path.GetFileName(filePath) };
 
                             string auxCNPJ = auxPath[auxPath.Length - 1];
                             // The CNPJ is read from 14 characters starting at position 7 of the
@@ -106,10 +106,10 @@ namespace WeldeRen
                             else if (cStat == 202 || cStat == 290)
                             {
                                 chaveNota = _XMLRetorno.GetElementsByTagName("chNFe")[0].InnerText;
-                                // The stored note is looked up as "#NF" plus the key. It is
+                                // The stored note is looked up as "#NFe" plus the key. It is
                                 // rewritten to "<key>-nfe.xml" through a ".tmp" file so the final
                                 // file appears whole.
-                                String xml = dbNfe.getXmlNotabyIDNota("#NF" + chaveNota);
+                                String xml = dbNfe.getXmlNotabyIDNota("#NFe" + chaveNota);
                                 string fileName = c.dirInput_ + "\\" + chaveNota + "-nfe.xml";
                                 using (StreamWriter sw = new StreamWriter(fileName + ".tmp", false, System.Text.Encoding.Default))
                                 {
@@ -132,7 +132,7 @@ namespace WeldeRen
                         {
 
                             String chaveNota = _XMLRetorno.GetElementsByTagName("chNFe")[0].InnerText;
-                            String xml = dbNfe.getXmlNotabyIDNota("#NF" + chaveNota);
+                            String xml = dbNfe.getXmlNotabyIDNota("#NFe" + chaveNota);
                             String fileName = c.dirInput_ + "\\" + chaveNota + "-nfe.xml";
                             using (StreamWriter sw = new StreamWriter(fileName + ".tmp", false, System.Text.Encoding.Default))
                             {

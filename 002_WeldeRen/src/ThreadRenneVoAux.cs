@@ -12,10 +12,9 @@ namespace WeldeRen
         #region initThread()
         public static void initThread()
         {
-            // This loop has an empty body and only spins until Sincronize.inExec() turns false;
-            // the worker itself is initRenneVoAux.
             while (Sincronize.inExec())
             {
+                initRenneVoAux();
             }
 
         }
