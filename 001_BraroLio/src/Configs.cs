@@ -671,9 +671,8 @@ namespace BraroLio
                         confs.removeArqTemps_ = Convert.ToBoolean(rsConfigs[0]["removeArqTemps"].ToString().Trim());
                         confs.dirApp_ = rsConfigs[0]["dirApp"].ToString().Trim();
 
-                        // The column read here is named dioutputsoluma, not diOutputValneno as in
-                        // the insert. The schema must provide it under this name.
-                        confs.dirOutputValneno_ = rsConfigs[0]["dioutputsoluma"].ToString().Trim();
+                        // Read under the column name the insert in gravaConfs writes.
+                        confs.dirOutputValneno_ = rsConfigs[0]["diOutputValneno"].ToString().Trim();
                         confs.usaProxy_ = Convert.ToBoolean(rsConfigs[0]["usaProxy"].ToString().Trim());
                         confs.endProxy_ = rsConfigs[0]["endProxy"].ToString().Trim();
                         confs.userProxy_ = rsConfigs[0]["userProxy"].ToString().Trim();
