@@ -1,6 +1,7 @@
 #!/usr/bin/env bash
 # Starts the service WeldeRen under mono-service, after the setup script (database, settings,
-# stand-in servers). Its log entries go to run/eventlog; stop it with: kill "$(cat run/WeldeRen.lock)"
+# stand-in servers), in the background. Its log entries go to run/eventlog, its output to run/service.log;
+# stop it with: kill "$(cat run/WeldeRen.lock)"
 set -euo pipefail
 REPO=$(cd "$(dirname "$0")/.." && pwd)
 bash "$REPO/scripts/setup.sh" "$REPO/bin"
@@ -9,5 +10,7 @@ bash "$REPO/scripts/setup.sh" "$REPO/bin"
 cp -u /usr/lib/mono/4.5/mono-service.exe "$REPO/bin/"
 mkdir -p "$REPO/run/eventlog"
 cd "$REPO/bin"
-MONO_IOMAP=all MONO_EVENTLOG_TYPE=local:"$REPO/run/eventlog" \
-  mono mono-service.exe -d:"$REPO/bin" -l:"$REPO/run/WeldeRen.lock" -n:Service1 WeldeRen.exe
+MONO_IOMAP=all MONO_EVENTLOG_TYPE=local:"$REPO/run/eventlog" setsid nohup \
+  mono mono-service.exe -d:"$REPO/bin" -l:"$REPO/run/WeldeRen.lock" -n:Service1 WeldeRen.exe > "$REPO/run/service.log" 2>&1 &
+for i in $(seq 30); do [ -s "$REPO/run/WeldeRen.lock" ] && break; sleep 1; done
+echo "WeldeRen started, pid $(cat "$REPO/run/WeldeRen.lock")"

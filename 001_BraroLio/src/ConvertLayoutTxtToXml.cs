@@ -1189,8 +1189,8 @@ namespace BraroLio
           System.TimeZone zone = System.TimeZone.CurrentTimeZone;
           System.TimeSpan currentOffset = zone.GetUtcOffset(System.DateTime.Now);
           // dhEvento is local time with the UTC offset. ToString("s") gives "yyyy-MM-ddTHH:mm:ss",
-          // and the first six characters of the offset, such as "-03:00", are appended.
-          string oData = date.ToString("s")+currentOffset.ToString().Substring(0,6);
+          // and "zzz" the signed offset, such as "-03:00" or "+00:00".
+          string oData = date.ToString("s")+date.ToString("zzz");
 
           xml_cancela =
           "<evento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\">\n" +
@@ -1936,7 +1936,7 @@ namespace BraroLio
           else if (campos[0].ToUpper().Equals("Z"))
           {
             info = campos[1].Trim();
-            dbNfe.insertEmailNFS(numeroLote, info, cfg);
+            dbNfe.insertEmailNFS("#NFs" + numeroLote, info, cfg);
           }
         }
 

@@ -86,6 +86,8 @@ namespace BraroLio
             try
             {
                 SignedXml signedXml = new SignedXml(doc);
+                // The tax services take RSA-SHA1 only; SHA-256 is the framework's default since 4.7.1.
+                signedXml.SignedInfo.SignatureMethod = SignedXml.XmlDsigRSASHA1Url;
 
                 X509Certificate2 selectedCert = null;
 
@@ -104,6 +106,7 @@ namespace BraroLio
                   * XML 
                   */
                 Reference reference = new Reference(uri);
+                reference.DigestMethod = SignedXml.XmlDsigSHA1Url;
                 step++;
                 /* Add an enveloped transformation to the reference. */ 
                 XmlDsigEnvelopedSignatureTransform env = new XmlDsigEnvelopedSignatureTransform();
@@ -155,6 +158,8 @@ namespace BraroLio
             try
             {
                 SignedXml signedXml = new SignedXml(doc);
+                // The tax services take RSA-SHA1 only; SHA-256 is the framework's default since 4.7.1.
+                signedXml.SignedInfo.SignatureMethod = SignedXml.XmlDsigRSASHA1Url;
 
                 X509Certificate2 selectedCert = null;
 
@@ -173,6 +178,7 @@ namespace BraroLio
                   * XML 
                   */ 
                 Reference reference = new Reference(uri);
+                reference.DigestMethod = SignedXml.XmlDsigSHA1Url;
                 step++;
                 /* Add an enveloped transformation to the reference. */ 
                 XmlDsigEnvelopedSignatureTransform env = new XmlDsigEnvelopedSignatureTransform();
@@ -223,6 +229,8 @@ namespace BraroLio
             try
             {
                 SignedXml signedXml = new SignedXml(doc);
+                // The tax services take RSA-SHA1 only; SHA-256 is the framework's default since 4.7.1.
+                signedXml.SignedInfo.SignatureMethod = SignedXml.XmlDsigRSASHA1Url;
 
                 X509Certificate2 selectedCert = null;
 
@@ -236,6 +244,7 @@ namespace BraroLio
                   * XML 
                   */
                 Reference reference = new Reference(uri);
+                reference.DigestMethod = SignedXml.XmlDsigSHA1Url;
                 step++;
                 /* Add an enveloped transformation to the reference. */ 
                 XmlDsigEnvelopedSignatureTransform env = new XmlDsigEnvelopedSignatureTransform();

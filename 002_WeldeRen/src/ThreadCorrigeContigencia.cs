@@ -85,10 +85,8 @@ namespace WeldeRen
                                 //Returns the current UTC offset. This does not include any Daylight Savings Time offset. 
                                 //If the tl.IsDaylightSavingTime property returns true, the value returned does not include the Daylight Savings Time offset. 
                                 TimeSpan currentOffset = curTimeZone.GetUtcOffset(DateTime.Now);
-                                // Offset is cut to "-03:00" style; e.g. offset -03:00:00 gives
-                                // "-03:00". A positive offset renders without '+' and Substring(0,
-                                // 6) takes a seconds digit instead.
-                                String diferenca_UTC = data_hora_atual.ToString("s") + currentOffset.ToString().Substring(0, 6);
+                                // The offset in "-03:00" style, signed also when it is not negative ("+00:00").
+                                String diferenca_UTC = data_hora_atual.ToString("s") + data_hora_atual.ToString("zzz");
 
                                 //abre o xml de retorno para resgatar o numero do protocolo
                                 XmlNotaFiscalEletronica.InnerXml = xmlNormal;

@@ -139,7 +139,7 @@ namespace WeldeRen
                         TimeSpan timeSpan = zone.GetUtcOffset(d);
 
                         //data no formato UTC
-                        string dh = d.ToString("s") + timeSpan.ToString().Substring(0, 6);
+                        string dh = d.ToString("s") + d.ToString("zzz");
 
                         string ve = "1.00";//versao
 

@@ -67,7 +67,9 @@ namespace WeldeRen
                 for (int i = 0; i < dv.Count; i = i + 1)
                 {
                     idnota = dv[i]["IDNOTA"].ToString();
-                    xmlRetSalvo = BraroLio.dbNfe.getXmlRetornoNFS(idnota, config);
+                    // The NFS-e itself, stored with CSTAT 100 by the batch query; XMLRETORNO holds
+                    // only the receipt of the batch.
+                    xmlRetSalvo = BraroLio.dbNfe.getXmlNFS(idnota, config);
 
                     destinatario = dv[i]["EMAIL"].ToString();
                     razaodest = dv[i]["RAZO_SOCIAL"].ToString();

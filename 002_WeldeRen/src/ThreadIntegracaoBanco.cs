@@ -285,13 +285,9 @@ namespace WeldeRen
                     // the batch.
                     tpAmb = cert.ambiente_;
 
-                    TimeZone tz = TimeZone.CurrentTimeZone;
-                    TimeSpan TZopPrazo = tz.GetUtcOffset(data);
-
-                    // Adds the first six characters of the UTC offset to the local time, e.g.
-                    // -03:00:00 becomes "-03:00". A positive offset has no sign, so that case
-                    // would give "03:00:" instead.
-                    dhEvento = data.ToString("s") + TZopPrazo.ToString().Substring(0, 6);
+                    // Adds the UTC offset to the local time in "-03:00" style, signed also when
+                    // it is not negative ("+00:00").
+                    dhEvento = data.ToString("s") + data.ToString("zzz");
                     
                     String tpEvento = "110110";
 

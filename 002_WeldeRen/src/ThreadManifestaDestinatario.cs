@@ -95,13 +95,10 @@ namespace WeldeRen
                                         Convert.ToString(dt.Second) +
                                         Convert.ToString(dt.Millisecond);
 
-                        // Example: with a local offset of -03:00, GetUtcOffset gives "-03:00:00"
-                        // and Substring(0, 6) gives "-03:00". The result is a dhEvento such as
-                        // "2024-01-31T10:15:00-03:00".
+                        // A dhEvento such as "2024-01-31T10:15:00-03:00": the offset is signed
+                        // also when it is not negative ("+00:00").
                         dt = DateTime.Now;
-                        TimeZone localZone = TimeZone.CurrentTimeZone;
-                        TimeSpan utcOffset = localZone.GetUtcOffset(DateTime.Now);
-                        string dtevento = dt.ToString("s") + utcOffset.ToString().Substring(0, 6);
+                        string dtevento = dt.ToString("s") + dt.ToString("zzz");
 
                         string eventVersion = "01";
 

@@ -15,7 +15,8 @@ namespace SefazStub
     {
         const string Soap12 = "http://www.w3.org/2003/05/soap-envelope";
         static readonly object L = new object();
-        static long seq;
+        // Started from the clock, so numbers given before a restart are not given again.
+        static long seq = (long)(DateTime.UtcNow - new DateTime(2020, 1, 1)).TotalSeconds * 10;
         const string VerAplic = "STANDIN_1.00";
 
         static readonly HashSet<string> Roots = new HashSet<string> { "enviNFe", "consReciNFe", "consSitNFe", "inutNFe", "envEvento", "distDFeInt",

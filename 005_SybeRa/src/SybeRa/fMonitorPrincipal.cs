@@ -704,7 +704,7 @@ namespace SybeRa
                     cRel = retNFS.GetElementsByTagName("Tipo", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd");
                     int txIntRel = Convert.ToInt32(cRel[0].InnerText);
 
-                    NorriVioDanfe.NFs_Danfe nf = new NorriVioDanfe.NFs_Danfe();
+                    ArtNFsDanfe.NFs_Danfe nf = new ArtNFsDanfe.NFs_Danfe();
 
                     nf.printNFs(c.servidor_, c.banco_, c.usuario_, c.senha_, c.porta_, c.protocoloBanco_, numIntRel, serIntRel, txIntRel, "", false, 1);
                 }
