@@ -138,7 +138,7 @@ namespace BraroLio
                                             "addrstorage, usaloginunicoenvioemails, minutosenvioemails, " +
                                             "salvanotadestinadaautomaticamente, tipomanifestosalvanotaautomatico, enviaboletosemail, direnviaboletosemail" + 
                                          " ) " +
-                            " values ( ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, " +
+                            " values ( ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, " +
                                     "?, ?, ?, ?, ?, " +
                                     "?, ?, ?, ?, ?, " +
                                     "?, ?, ?, ?, ?, ?, " +
