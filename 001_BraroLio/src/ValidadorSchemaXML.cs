@@ -363,10 +363,10 @@ namespace BraroLio
                 XmlDocument dadosxml = new XmlDocument();
                 dadosxml.InnerXml = xmlMdf;
                 XmlNodeList root = dadosxml.GetElementsByTagName("enviMDFe");
-                // Only version 1.00 loads schemas; for any other version no schema is added and
-                // reading finishes without reporting errors.
+                // Only version 3.00, the version of the schema files, loads schemas; for any other
+                // version no schema is added and reading finishes without reporting errors.
                 string versao = root[0].Attributes.GetNamedItem("versao").InnerText;
-                if (versao.Equals("1.00"))
+                if (versao.Equals("3.00"))
                 {
                     settings.Schemas.Add("http://www.portalfiscal.inf.br/mdfe", Application.StartupPath + "\\schemas_mdf\\mdfeTiposBasico_v3.00.xsd");
                     settings.Schemas.Add("http://www.portalfiscal.inf.br/mdfe", Application.StartupPath + "\\schemas_mdf\\mdfeModalRodoviario_v3.00.xsd");
