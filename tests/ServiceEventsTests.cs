@@ -268,5 +268,13 @@ namespace Tests
 
             Assert.True(RunPass(ThreadAtivacaoServidor.initAtivacaoServidor, () => !BraroLio.Habilitacao.cnpjAtivado(Cnpj)));
         }
+
+        [Fact]
+        public void HabilitacaoReportsTheCompanyTheLicenceServerRefuses()
+        {
+            var status = Assert.Single(BraroLio.Habilitacao.getListaHabilitaçãoCNPJs());
+            Assert.Equal(Cnpj, status.CNPJ_);
+            Assert.Equal("INATIVO", status.liberado_);
+        }
     }
 }
