@@ -16,16 +16,7 @@ namespace Tests
     {
         static readonly Random rnd = new Random();
 
-        /// <summary>A new 44-digit key of the test CNPJ (SP, model 55, series 1) with its check digit.</summary>
-        static string NovaChave(string tpEmis = "1")
-        {
-            string nNF = rnd.Next(1, 999999999).ToString("D9"), cNF = rnd.Next(10000000, 99999999).ToString();
-            string k = "35" + DateTime.Now.ToString("yyMM") + Cnpj + "55" + "001" + nNF + tpEmis + cNF;
-            int soma = 0, peso = 2;
-            for (int i = k.Length - 1; i >= 0; i--, peso = peso == 9 ? 2 : peso + 1) soma += (k[i] - '0') * peso;
-            int dv = 11 - soma % 11;
-            return k + (dv >= 10 ? 0 : dv);
-        }
+        static string NovaChave(string tpEmis = "1") => ServiceNfeTests.NovaChave(tpEmis);
 
         static string NNF(string chave) => int.Parse(chave.Substring(25, 9)).ToString();
 

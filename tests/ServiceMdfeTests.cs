@@ -14,10 +14,7 @@ namespace Tests
         {
             int numero = dbMDFE.getNumeroSequencialMDFe(Harness.Cnpj);
             string chave = "35" + DateTime.Now.ToString("yyMM") + Harness.Cnpj + "58001" + numero.ToString("D9") + "1" + numero.ToString("D8");
-            int soma = 0, peso = 2;
-            for (int i = chave.Length - 1; i >= 0; i--, peso = peso == 9 ? 2 : peso + 1)
-                soma += (chave[i] - '0') * peso;
-            chave += (soma % 11 < 2 ? 0 : 11 - soma % 11).ToString();
+            chave += ServiceNfeTests.DigitoVerificador(chave);
             string xml = "<infMDFe xmlns=\"http://www.portalfiscal.inf.br/mdfe\" versao=\"3.00\" Id=\"MDFe" + chave + "\"><ide><cUF>35</cUF>" +
                 "<tpAmb>2</tpAmb><tpEmit>2</tpEmit><mod>58</mod><serie>1</serie><nMDF>" + numero + "</nMDF></ide>" +
                 "<emit><CNPJ>" + Harness.Cnpj + "</CNPJ><IE>123456789012</IE><xNome>EMPRESA TESTE LTDA</xNome>" +

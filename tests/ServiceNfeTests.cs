@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using BraroLio;
 using WeldeRen;
@@ -8,7 +9,22 @@ namespace Tests
     /// <summary>The NF-e chain of the service: TXT, signed note, batch, receipt, authorisation.</summary>
     public class ServiceNfeTests
     {
-        const string Chave = "35240111222333000181550010000000011123456788";
+        static readonly Random rnd = new Random();
+
+        /// <summary>The check digit of a 43-digit key (modulo 11, weights 2 to 9 from the right).</summary>
+        public static int DigitoVerificador(string k)
+        {
+            int soma = 0, peso = 2;
+            for (int i = k.Length - 1; i >= 0; i--, peso = peso == 9 ? 2 : peso + 1) soma += (k[i] - '0') * peso;
+            return soma % 11 < 2 ? 0 : 11 - soma % 11;
+        }
+
+        /// <summary>A new key of the test CNPJ for NotaTxt (SP, issued 2024-01, model 55, series 1), with the emission type given.</summary>
+        public static string NovaChave(string tpEmis = "1")
+        {
+            string k = "352401" + Harness.Cnpj + "55001" + rnd.Next(1, 999999999).ToString("D9") + tpEmis + rnd.Next(10000000, 99999999);
+            return k + DigitoVerificador(k);
+        }
 
         public static string NotaTxt(string chave)
         {
@@ -25,10 +41,10 @@ namespace Tests
         }
 
         /// <summary>Runs the chain's passes in the service's order until the note is authorised.</summary>
-        public static void Autoriza(string chave)
+        public static void Autoriza(string chave, string txt = null)
         {
             Harness.Exec("DELETE FROM NOTAS WHERE IDNOTA = ?", "#NFe" + chave);
-            Harness.Drop("NFE" + chave + ".txt", NotaTxt(chave));
+            Harness.Drop("NFE" + chave + ".txt", txt ?? NotaTxt(chave));
             string f = Path.Combine(Harness.In, chave);
             Assert.True(Harness.RunPass(ThreadConvertTxtXml.initConvertTxtXML, () => File.Exists(f + "-nfe.xml")), "converted");
             Assert.True(Harness.RunPass(ThreadEnviNFe.initEnviNFe, () => File.Exists(f + "-rec.xml")), "sent");
@@ -41,6 +57,7 @@ namespace Tests
         [Fact]
         public void NotaTxtIsConvertedSignedSentAndAuthorised()
         {
+            string Chave = NovaChave();
             Autoriza(Chave);
 
             var nota = Harness.Query("SELECT CSTAT, XMLPROCRET FROM NOTAS WHERE IDNOTA = ?", "#NFe" + Chave);
