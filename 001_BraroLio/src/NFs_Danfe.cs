@@ -21,6 +21,7 @@ namespace ArtNFsDanfe
         // Lines of the document; a line starting with '#' is a section title.
         private List<string> linhas;
         private int proximaLinha;
+        private bool emPontos;
 
         /// <summary>
         /// Prints the NFS-e of the RPS to the printer named (the default one when empty), or shows
@@ -49,6 +50,7 @@ namespace ArtNFsDanfe
                 throw new Exception("NFS_CAB_IMP sem o RPS " + numeroRps + " série " + serie + " tipo " + tipo);
             nota = tabela.Rows[0];
             linhas = montaLinhas();
+            emPontos = imprimir;
 
             PrintDocument doc = new PrintDocument();
             doc.DocumentName = "NFS-e " + campo("NUMERO_NOTA");
@@ -122,6 +124,13 @@ namespace ArtNFsDanfe
         private void imprimePagina(object sender, PrintPageEventArgs e)
         {
             RectangleF area = e.MarginBounds;
+            // A printer page is drawn in points (the margins come in hundredths of an inch): Mono's print
+            // surface takes its default unit for points, while its preview draws text only in that default unit.
+            if (emPontos)
+            {
+                e.Graphics.PageUnit = GraphicsUnit.Point;
+                area = new RectangleF(area.X * 0.72f, area.Y * 0.72f, area.Width * 0.72f, area.Height * 0.72f);
+            }
             float y = area.Top;
             using (Font normal = new Font(FontFamily.GenericSansSerif, 9f))
             using (Font titulo = new Font(FontFamily.GenericSansSerif, 10f, FontStyle.Bold))
@@ -139,7 +148,8 @@ namespace ArtNFsDanfe
                         e.HasMorePages = true;
                         return;
                     }
-                    e.Graphics.DrawString(texto, fonte, Brushes.Black, new RectangleF(area.Left, y + (fonte == titulo ? 6 : 0), area.Width, altura));
+                    // The box reaches the page's foot: under Mono a box of just the measured height draws nothing.
+                    e.Graphics.DrawString(texto, fonte, Brushes.Black, new RectangleF(area.Left, y + (fonte == titulo ? 6 : 0), area.Width, area.Bottom - y));
                     y += altura;
                     proximaLinha++;
                 }

@@ -31,6 +31,9 @@ namespace ArtNfeDanfe {
             // Answering No cancels the close, and the form stays open.
             if (MessageBox.Show("Deseja fechar o aplicativo?", "Pergunta", MessageBoxButtons.YesNo) == DialogResult.No)
                 e.Cancel = true;
+            // Answering Yes also stops the printing loop, whose thread would keep the program running.
+            else if (thImprimeDanfes != null)
+                thImprimeDanfes.Abort();
         }
 
         private void sairToolStripMenuItem_Click(object sender, EventArgs e)
