@@ -15,10 +15,11 @@ namespace Tests
             int numero = dbMDFE.getNumeroSequencialMDFe(Harness.Cnpj);
             string chave = "35" + DateTime.Now.ToString("yyMM") + Harness.Cnpj + "58001" + numero.ToString("D9") + "1" + numero.ToString("D8");
             chave += ServiceNfeTests.DigitoVerificador(chave);
-            string xml = "<infMDFe xmlns=\"http://www.portalfiscal.inf.br/mdfe\" versao=\"3.00\" Id=\"MDFe" + chave + "\"><ide><cUF>35</cUF>" +
+            string xml = "<infMDFe versao=\"3.00\" Id=\"MDFe" + chave + "\"><ide><cUF>35</cUF>" +
                 "<tpAmb>2</tpAmb><tpEmit>2</tpEmit><mod>58</mod><serie>1</serie><nMDF>" + numero + "</nMDF></ide>" +
                 "<emit><CNPJ>" + Harness.Cnpj + "</CNPJ><IE>123456789012</IE><xNome>EMPRESA TESTE LTDA</xNome>" +
-                "<enderEmit><xLgr>RUA A</xLgr><nro>100</nro><xBairro>CENTRO</xBairro><cMun>3550308</cMun><xMun>SAO PAULO</xMun><UF>SP</UF></enderEmit></emit></infMDFe>";
+                "<enderEmit><xLgr>RUA A</xLgr><nro>100</nro><xBairro>CENTRO</xBairro><cMun>3550308</cMun><xMun>SAO PAULO</xMun><UF>SP</UF></enderEmit></emit>" +
+                "<infModal versaoModal=\"3.00\"><rodo><veicTracao><placa>ABC1234</placa></veicTracao></rodo></infModal></infMDFe>";
             Assert.True(dbMDFE.gravaMDF(Harness.Cnpj, numero, "MDFe" + chave, xml,
                 StatusInternosMDF.STATUS_AGUARDANDO_ENVIO.getcStat(), StatusInternosMDF.STATUS_AGUARDANDO_ENVIO.getxMotivo()));
             return chave;

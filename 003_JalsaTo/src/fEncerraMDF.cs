@@ -259,9 +259,8 @@ namespace JalsaTo
 
         private void btnOk_Click(object sender, EventArgs e)
         {
-            // This parses back the text written in "dd/MM/yyyy HH:mm:ss" when loading, using the
-            // current culture.
-            var DtAutorizacao = Convert.ToDateTime(eDataAutorizacao.Text);
+            // This parses back the text written in "dd/MM/yyyy HH:mm:ss" when loading.
+            var DtAutorizacao = DateTime.ParseExact(eDataAutorizacao.Text, "dd/MM/yyyy HH:mm:ss", null);
             var DtEncerramento = eDataEncerramentoMDF.Value;
             //Verificações se todos os campos do encerramento foram preenchidos
             if (DtEncerramento <= DtAutorizacao)

@@ -309,6 +309,7 @@ namespace JalsaTo
             this.btnUmarkAllNfe.Text = "Desmarca Todos";
             this.btnUmarkAllNfe.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.btnUmarkAllNfe.UseVisualStyleBackColor = true;
+            this.btnUmarkAllNfe.Click += new System.EventHandler(this.btnUmarkAllNfe_Click);
             // 
             // btnMarkAllNfe
             // 
@@ -324,6 +325,7 @@ namespace JalsaTo
             this.btnMarkAllNfe.Text = "Marca Todos";
             this.btnMarkAllNfe.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.btnMarkAllNfe.UseVisualStyleBackColor = true;
+            this.btnMarkAllNfe.Click += new System.EventHandler(this.btnMarkAllNfe_Click);
             // 
             // eIdMDF
             // 

@@ -280,6 +280,16 @@ namespace JalsaTo
         {
             eIdMDF.Enabled = chkId.Checked;
         }
+
+        private void btnMarkAllNfe_Click(object sender, EventArgs e)
+        {
+            foreach (ListViewItem li in lstMDF.Items) li.Checked = true;
+        }
+
+        private void btnUmarkAllNfe_Click(object sender, EventArgs e)
+        {
+            foreach (ListViewItem li in lstMDF.Items) li.Checked = false;
+        }
         
         private void btnEnviarMDF_Click(object sender, EventArgs e)
         {
@@ -521,7 +531,7 @@ namespace JalsaTo
                 conteudo = "<?xml version=\"1.0\" encoding=\"UTF-8\"?><enviMDFe xmlns=\"http://www.portalfiscal.inf.br/mdfe\" versao=\"" + versaoCTE + "\"><idLote>" + Lote + "</idLote>" + xmlAss + "</enviMDFe>";
                 xmlAss = conteudo;
             }
-            fVisualizaXML fVisXML = new fVisualizaXML();
+            fVisualizaXml fVisXML = new fVisualizaXml();
             fVisXML.carregaXml(xml, xmlAss);
             fVisXML.ShowDialog();
             fVisXML.Dispose();

@@ -1,9 +1,13 @@
-using ArtNFe;
 using BraroLio;
 using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using System.Net.Http;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
-using brilaDor;
+using JalsaTo.cls;
+using JalsaTo.cls_Manifesto;
 
 namespace JalsaTo
 {
@@ -25,6 +29,205 @@ namespace JalsaTo
         private void tabPageMDFe_SelectedIndexChanged(object sender, EventArgs e)
         {
 
+        }
+
+        // Set while the fields are filled from the manifest, so that the vehicle list does not replace its vehicle.
+        private bool carregando_ = false;
+
+        /// <summary>
+        /// Fills the registries' lists and the fields from cls_Manifesto.MDFE.mdf. Lists change the
+        /// manifest at once; the typed fields go to it on Salvar.
+        /// </summary>
+        public void carregaTodoManifesto()
+        {
+            MDFE m = MDFE.mdf;
+            carregando_ = true;
+            try
+            {
+                eCNPJEmitente.Text = m.emit.cnpj_; eIE.Text = m.emit.ie_; eRazao.Text = m.emit.xNome_; eFantasia.Text = m.emit.xFant_;
+                eLogradouro.Text = m.ender.xLgr_; eNumero.Text = m.ender.nro_; eComplemento.Text = m.ender.xCpl_; eBairro.Text = m.ender.xBairro_;
+                eCEP.Text = m.ender.CEP_; eFone.Text = m.ender.fone_; eEmail.Text = m.ender.email_;
+                ePercurso.Text = string.Join(" ", m.percurso);
+                eRNTRC.Text = m.RNTRC; eInfCpl.Text = m.infCpl;
+                cmbUnid.SelectedIndex = m.cUnid == "02" ? 1 : 0;
+                eVCarga.Text = m.vCarga.ToString("0.00");
+                eQCarga.Text = m.qCarga.ToString("0.0000");
+                listas();
+                ligaMunicipios(cmbUFEmit, cmbMunEmit);
+                ligaMunicipios(cmbUFCarrega, cmbMunCarrega);
+                cmbUFEmit.SelectedIndex = cmbUFEmit.FindStringExact(m.ender.UF_);
+                if (cmbMunEmit.DataSource != null)
+                    cmbMunEmit.SelectedIndex = ((DataView)cmbMunEmit.DataSource).Cast<DataRowView>().ToList().FindIndex(r => r["CODIGOMUNICIPIO"].ToString() == m.ender.cMun_);
+                cmbVeiculo.DisplayMember = "nome";
+                cmbVeiculo.ValueMember = "placa";
+                cmbVeiculo.DataSource = Veiculos.obterTodosVeiculosConcatNomePlaca();
+                cmbVeiculo.SelectedIndex = ((List<Veiculos>)cmbVeiculo.DataSource).FindIndex(x => x.placa == m.veiculo.placa);
+                cmbCondutor.DisplayMember = "nome";
+                cmbCondutor.DataSource = Banco.consulta("SELECT nome, cpf FROM condutores ORDER BY nome");
+                cmbReboque.DisplayMember = "placa";
+                cmbReboque.DataSource = Banco.consulta("SELECT placa, tara, capkg, tpcar, uf FROM reboques ORDER BY placa");
+            }
+            catch (Exception ex)
+            {
+                DorvoTo.MessageErro("Erro ao carregar os cadastros do MDFe\n" + ex.Message);
+            }
+            finally
+            {
+                carregando_ = false;
+            }
+        }
+
+        /// <summary>
+        /// Read-only: for manifests already queued or answered by the tax authority.
+        /// </summary>
+        public void setToNotEdit()
+        {
+            foreach (TabPage p in tabPageMDFe.TabPages)
+                foreach (Control c in p.Controls)
+                    if (c is TextBox) ((TextBox)c).ReadOnly = true;
+                    else if (!(c is Label) && !(c is ListView)) c.Enabled = false;
+            btnSalvar.Enabled = false;
+        }
+
+        private void ligaMunicipios(ComboBox uf, ComboBox mun)
+        {
+            uf.DisplayMember = "NOMEUF";
+            uf.ValueMember = "CODIGOUF";
+            // Setting DataSource (to null too) clears DisplayMember and ValueMember, so they follow it.
+            uf.SelectedIndexChanged += (s, e) =>
+            {
+                mun.DataSource = uf.SelectedIndex < 0 ? null : Municipios.ObterListaMunicipios(uf.SelectedValue.ToString());
+                mun.DisplayMember = "NOMEMUNICIPIO";
+                mun.ValueMember = "CODIGOMUNICIPIO";
+            };
+            uf.DataSource = Municipios.ObterListaUFS();
+        }
+
+        private static void preenche(ListView l, IEnumerable<string[]> linhas)
+        {
+            l.Items.Clear();
+            foreach (string[] s in linhas) l.Items.Add(new ListViewItem(s));
+        }
+
+        private void listas()
+        {
+            MDFE m = MDFE.mdf;
+            preenche(lstCarrega, m.carregamento.Select(x => new[] { x.UF, x.cMun, x.xMun }));
+            preenche(lstDocumentos, m.descarga.SelectMany(d => d.chaves.Select(c => new[] { d.municipio.UF, d.municipio.xMun, c })));
+            preenche(lstCondutores, m.condutores);
+            preenche(lstReboques, m.reboques.Select(r => new[] { r.placa, r.tara, r.UF }));
+            listaValePedagio(m.getArrayValePedagio());
+        }
+
+        private void listaValePedagio(ValePedagio[] vales)
+        {
+            preenche(lstVales, vales.Select(v => new[] { v.CNPJForn, v.nCompra, v.vValePed.ToString("0.00") }));
+        }
+
+        private bool totais()
+        {
+            return decimal.TryParse(eVCarga.Text, out MDFE.mdf.vCarga) & decimal.TryParse(eQCarga.Text, out MDFE.mdf.qCarga);
+        }
+
+        private void cmbVeiculo_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            if (!carregando_ && cmbVeiculo.SelectedItem is Veiculos) MDFE.mdf.veiculo = (Veiculos)cmbVeiculo.SelectedItem;
+        }
+
+        private void btnAddCarrega_Click(object sender, EventArgs e)
+        {
+            List<Municipios> l = MDFE.mdf.carregamento;
+            if (cmbMunCarrega.SelectedIndex < 0) return;
+            // All loading towns are in the manifest's starting state (UFIni).
+            if (l.Count > 0 && l[0].UF != cmbUFCarrega.Text)
+            {
+                DorvoTo.MessageErro("Os municípios de carregamento devem ser da UF " + l[0].UF + "!");
+                return;
+            }
+            string cMun = cmbMunCarrega.SelectedValue.ToString();
+            if (!l.Any(x => x.cMun == cMun)) l.Add(new Municipios(cmbUFCarrega.Text, cMun, cmbMunCarrega.Text));
+            listas();
+        }
+
+        private void btnRemCarrega_Click(object sender, EventArgs e)
+        {
+            foreach (ListViewItem i in lstCarrega.SelectedItems) MDFE.mdf.carregamento.RemoveAll(x => x.cMun == i.SubItems[1].Text);
+            listas();
+        }
+
+        private void btnAddNFe_Click(object sender, EventArgs e)
+        {
+            totais();
+            using (fAdicionaNotas f = new fAdicionaNotas())
+                if (f.ShowDialog() == DialogResult.OK)
+                {
+                    listas();
+                    eVCarga.Text = MDFE.mdf.vCarga.ToString("0.00");
+                    eQCarga.Text = MDFE.mdf.qCarga.ToString("0.0000");
+                }
+        }
+
+        private void btnRemNFe_Click(object sender, EventArgs e)
+        {
+            foreach (ListViewItem i in lstDocumentos.SelectedItems) MDFE.mdf.removeNFe(i.SubItems[2].Text);
+            listas();
+        }
+
+        private void btnAddCondutor_Click(object sender, EventArgs e)
+        {
+            DataRowView r = cmbCondutor.SelectedItem as DataRowView;
+            if (r == null || MDFE.mdf.condutores.Count >= 10 || MDFE.mdf.condutores.Any(c => c[1] == r["cpf"].ToString())) return;
+            MDFE.mdf.condutores.Add(new[] { r["nome"].ToString(), r["cpf"].ToString() });
+            listas();
+        }
+
+        private void btnRemCondutor_Click(object sender, EventArgs e)
+        {
+            foreach (ListViewItem i in lstCondutores.SelectedItems) MDFE.mdf.condutores.RemoveAll(c => c[1] == i.SubItems[1].Text);
+            listas();
+        }
+
+        private void btnAddReboque_Click(object sender, EventArgs e)
+        {
+            DataRowView r = cmbReboque.SelectedItem as DataRowView;
+            if (r == null || MDFE.mdf.reboques.Count >= 3 || MDFE.mdf.reboques.Any(x => x.placa == r["placa"].ToString())) return;
+            MDFE.mdf.reboques.Add(new Veiculos { placa = r["placa"].ToString(), tara = r["tara"].ToString(), capKG = r["capkg"].ToString(),
+                tpCar = r["tpcar"].ToString(), UF = r["uf"].ToString() });
+            listas();
+        }
+
+        private void btnRemReboque_Click(object sender, EventArgs e)
+        {
+            foreach (ListViewItem i in lstReboques.SelectedItems) MDFE.mdf.reboques.RemoveAll(x => x.placa == i.Text);
+            listas();
+        }
+
+        private void btnSalvar_Click(object sender, EventArgs e)
+        {
+            MDFE m = MDFE.mdf;
+            m.emit.ie_ = eIE.Text.Trim(); m.emit.xNome_ = eRazao.Text.Trim(); m.emit.xFant_ = eFantasia.Text.Trim();
+            m.ender.xLgr_ = eLogradouro.Text.Trim(); m.ender.nro_ = eNumero.Text.Trim(); m.ender.xCpl_ = eComplemento.Text.Trim();
+            m.ender.xBairro_ = eBairro.Text.Trim(); m.ender.UF_ = cmbUFEmit.Text; m.ender.xMun_ = cmbMunEmit.Text;
+            m.ender.cMun_ = cmbMunEmit.SelectedIndex < 0 ? "" : cmbMunEmit.SelectedValue.ToString();
+            m.ender.CEP_ = Regex.Replace(eCEP.Text, "[^0-9]", ""); m.ender.fone_ = Regex.Replace(eFone.Text, "[^0-9]", ""); m.ender.email_ = eEmail.Text.Trim();
+            m.percurso = ePercurso.Text.ToUpper().Split(new[] { ' ', ',', ';' }, StringSplitOptions.RemoveEmptyEntries).ToList();
+            m.RNTRC = eRNTRC.Text.Trim(); m.infCpl = eInfCpl.Text.Trim();
+            m.cUnid = cmbUnid.SelectedIndex == 1 ? "02" : "01";
+            if (!totais())
+            {
+                DorvoTo.MessageErro("Informe o valor e o peso da carga!");
+                return;
+            }
+            try
+            {
+                if (!m.gravar()) return;
+                DorvoTo.MessageOK("MDFe " + m.id + " gravado!");
+                DialogResult = DialogResult.OK;
+            }
+            catch (Exception ex)
+            {
+                DorvoTo.MessageErro(ex.Message);
+            }
         }
 
         protected override void Dispose(bool disposing)
