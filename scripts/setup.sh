@@ -15,7 +15,7 @@ DRIVER="MySQL ODBC 5.3 Unicode Driver"
 CNPJ=11222333000181 RAZAO="EMPRESA TESTE LTDA" UF=SP AMB=2 CERTPASS=braro
 
 # 1. Packages (apt-get update once, only when something is missing; wait while apt is locked)
-PKGS="mariadb-server mariadb-client unixodbc odbc-mariadb mono-complete openssl cups cups-client cups-pdf"
+PKGS="mariadb-server mariadb-client unixodbc odbc-mariadb mono-complete openssl cups cups-client printer-driver-cups-pdf"
 missing=$(for p in $PKGS; do [ "$(dpkg-query -W -f='${Status}' "$p" 2>/dev/null)" = "install ok installed" ] || echo "$p"; done)
 apt_retry() { for i in $(seq 60); do "$@" && return 0; echo "apt busy, retrying ($i)"; sleep 10; done; return 1; }
 if [ -n "$missing" ]; then
@@ -101,7 +101,8 @@ sql "$DB" -e "DELETE FROM cnpj; DELETE FROM confs;
   INSERT INTO nfs_imp_dados SELECT '$RAZAO' FROM DUAL WHERE NOT EXISTS (SELECT * FROM nfs_imp_dados);"
 
 # 7. Printers: CUPS with a PDF printer (files in ~/PDF), the machine's default
-lpstat -r >/dev/null 2>&1 || { cupsd; for i in $(seq 20); do lpstat -r >/dev/null 2>&1 && break; sleep 0.5; done; }
+running() { lpstat -r 2>/dev/null | grep -q "is running"; }
+running || { cupsd; for i in $(seq 40); do running && break; sleep 0.5; done; }
 lpstat -v PDF >/dev/null 2>&1 || lpadmin -p PDF -E -v cups-pdf:/ -m lsb/usr/cups-pdf/CUPS-PDF_noopt.ppd
 lpadmin -d PDF
 
