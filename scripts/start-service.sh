@@ -9,6 +9,9 @@ bash "$REPO/scripts/setup.sh" "$REPO/bin"
 # mono-service beside WeldeRen.exe, so that Application.ExecutablePath is the programs' folder
 cp -u /usr/lib/mono/4.5/mono-service.exe "$REPO/bin/"
 mkdir -p "$REPO/run/eventlog"
+# A lock left by a service that is gone would keep mono-service from starting.
+LOCK="$REPO/run/WeldeRen.lock"
+if [ -f "$LOCK" ] && ! kill -0 "$(cat "$LOCK")" 2>/dev/null; then rm -f "$LOCK"; fi
 cd "$REPO/bin"
 MONO_IOMAP=all MONO_EVENTLOG_TYPE=local:"$REPO/run/eventlog" setsid nohup \
   mono mono-service.exe -d:"$REPO/bin" -l:"$REPO/run/WeldeRen.lock" -n:Service1 WeldeRen.exe > "$REPO/run/service.log" 2>&1 &

@@ -52,8 +52,16 @@ namespace Tests
             var timer = new Timer { Interval = 100 };
             timer.Tick += tick;
             timer.Start();
+            // A window nobody answers is closed after 30 s, so that the test fails instead of hanging.
+            var limite = new Timer { Interval = 30000 };
+            limite.Tick += (s, e) =>
+            {
+                erro = erro ?? new Exception("janela sem resposta");
+                foreach (Form f in Application.OpenForms.Cast<Form>().Where(x => x.Visible && x.Modal).Reverse().ToList()) f.Close();
+            };
+            limite.Start();
             try { job(); }
-            finally { timer.Dispose(); }
+            finally { timer.Dispose(); limite.Dispose(); }
             if (erro != null) throw new Exception(erro.Message, erro);
             Assert.Equal(passos.Length, k);
         }
