@@ -14,6 +14,6 @@ LOCK="$REPO/run/WeldeRen.lock"
 if [ -f "$LOCK" ] && ! kill -0 "$(cat "$LOCK")" 2>/dev/null; then rm -f "$LOCK"; fi
 cd "$REPO/bin"
 MONO_IOMAP=all MONO_EVENTLOG_TYPE=local:"$REPO/run/eventlog" setsid nohup \
-  mono mono-service.exe -d:"$REPO/bin" -l:"$REPO/run/WeldeRen.lock" -n:Service1 WeldeRen.exe > "$REPO/run/service.log" 2>&1 &
-for i in $(seq 30); do [ -s "$REPO/run/WeldeRen.lock" ] && break; sleep 1; done
-echo "WeldeRen started, pid $(cat "$REPO/run/WeldeRen.lock")"
+  mono mono-service.exe -d:"$REPO/bin" -l:"$LOCK" -n:Service1 WeldeRen.exe > "$REPO/run/service.log" 2>&1 &
+for i in $(seq 30); do [ -s "$LOCK" ] && break; sleep 1; done
+echo "WeldeRen started, pid $(cat "$LOCK")"
