@@ -14,6 +14,20 @@ namespace MailBee
     public class MailBeeException : Exception
     {
         public MailBeeException(string message, Exception inner) : base(message, inner) { }
+
+        // Runs one mail operation; its failure reaches the callers as MailBeeException, as they catch it.
+        internal static bool Run(Action action)
+        {
+            try
+            {
+                action();
+                return true;
+            }
+            catch (Exception e)
+            {
+                throw new MailBeeException(e.Message, e);
+            }
+        }
     }
 
     // Both sets of names that the callers use; the login picks the mechanism from what the server offers.
@@ -187,7 +201,7 @@ namespace MailBee.SmtpMail
 
         public bool Connect()
         {
-            return Run(() =>
+            return MailBeeException.Run(() =>
             {
                 SmtpServer s = SmtpServers[0];
                 client_ = new MailKit.Net.Smtp.SmtpClient { Timeout = s.Timeout };
@@ -200,7 +214,7 @@ namespace MailBee.SmtpMail
 
         public bool Login()
         {
-            return Run(() =>
+            return MailBeeException.Run(() =>
             {
                 SmtpServer s = SmtpServers[0];
                 if (client_.IsAuthenticated || string.IsNullOrEmpty(s.AccountName)) return;
@@ -213,7 +227,7 @@ namespace MailBee.SmtpMail
         {
             bool ownSession = client_ == null || !client_.IsConnected;
             if (ownSession && !(Connect() && Login())) return false;
-            bool sent = Run(() => client_.Send(Message.ToMime()));
+            bool sent = MailBeeException.Run(() => client_.Send(Message.ToMime()));
             if (ownSession) Disconnect();
             return sent;
         }
@@ -221,23 +235,10 @@ namespace MailBee.SmtpMail
         public bool Disconnect()
         {
             if (client_ == null) return true;
-            bool done = Run(() => { if (client_.IsConnected) client_.Disconnect(true); });
+            bool done = MailBeeException.Run(() => { if (client_.IsConnected) client_.Disconnect(true); });
             client_.Dispose();
             client_ = null;
             return done;
-        }
-
-        private static bool Run(Action action)
-        {
-            try
-            {
-                action();
-                return true;
-            }
-            catch (Exception e)
-            {
-                throw new MailBeeException(e.Message, e);
-            }
         }
     }
 }
@@ -254,19 +255,19 @@ namespace MailBee.Pop3Mail
 
         public bool Connect(string host, int port, bool ignored)
         {
-            return Call(() => client_.Connect(host, port, MailKit.Security.SecureSocketOptions.Auto));
+            return MailBeeException.Run(() => client_.Connect(host, port, MailKit.Security.SecureSocketOptions.Auto));
         }
 
         public bool Login(string user, string password, AuthenticationMethods authMethods)
         {
-            return Call(() => client_.Authenticate(user, password ?? ""));
+            return MailBeeException.Run(() => client_.Authenticate(user, password ?? ""));
         }
 
         // Messages are numbered from 1 on the server, as IndexOnServer is read back by DeleteMessage.
         public MailMessageCollection DownloadEntireMessages()
         {
             var list = new MailMessageCollection();
-            Call(() =>
+            MailBeeException.Run(() =>
             {
                 for (int i = 0; i < client_.Count; i++)
                     list.Add(MailMessage.FromMime(client_.GetMessage(i), i + 1));
@@ -276,25 +277,12 @@ namespace MailBee.Pop3Mail
 
         public bool DeleteMessage(int index)
         {
-            return Call(() => client_.DeleteMessage(index - 1));
+            return MailBeeException.Run(() => client_.DeleteMessage(index - 1));
         }
 
         public bool Disconnect()
         {
-            return Call(() => client_.Disconnect(true));
-        }
-
-        private static bool Call(Action action)
-        {
-            try
-            {
-                action();
-                return true;
-            }
-            catch (Exception e)
-            {
-                throw new MailBeeException(e.Message, e);
-            }
+            return MailBeeException.Run(() => client_.Disconnect(true));
         }
     }
 }
