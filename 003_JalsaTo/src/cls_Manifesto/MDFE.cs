@@ -42,6 +42,12 @@ namespace JalsaTo.cls_Manifesto
         internal EnderecoEmitente ender = new EnderecoEmitente();
         /// <summary>nMDF: the row's number in table mdfe, given on the first save.</summary>
         public int numero = 0;
+        /// <summary>mod, serie, tpEmit, tpEmis and dhEmi: a new manifest takes them from mdfe_config and keeps them.</summary>
+        public string modelo = "";
+        public string serie = "";
+        public string tpEmit = "";
+        public string tpEmis = "";
+        public string dhEmi = "";
         public string cMDF = "", id = "", RNTRC = "", infCpl = "", cUnid = "01";
         public decimal vCarga, qCarga;
         public List<Municipios> carregamento = new List<Municipios>();
@@ -60,6 +66,10 @@ namespace JalsaTo.cls_Manifesto
         {
             mdf = new MDFE();
             mdf.emit.cnpj_ = fAdicionaNotas.cnpj_;
+            mdf.modelo = ConfiguracoesMDF.getModelo();
+            mdf.serie = ConfiguracoesMDF.getSerie();
+            mdf.tpEmit = ConfiguracoesMDF.getTipoEmitente();
+            mdf.tpEmis = ConfiguracoesMDF.getFormaEmissao();
             regCNPJ r = regCNPJ.getRegCnpj(fAdicionaNotas.cnpj_);
             if (r != null) mdf.emit.xNome_ = r.razao_;
             try
@@ -155,20 +165,21 @@ namespace JalsaTo.cls_Manifesto
         /// </summary>
         public string geraXML()
         {
-            string modelo = ConfiguracoesMDF.getModelo(), serie = int.Parse(ConfiguracoesMDF.getSerie()).ToString(), tpEmis = ConfiguracoesMDF.getFormaEmissao();
+            serie = int.Parse(serie).ToString();
             Certificado cert = Configs.getConfigCNPJ(emit.cnpj_);
-            DateTime agora = DateTime.Now;
+            if (dhEmi.Length == 0)
+                dhEmi = DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:sszzz", inv);
             string cUF = dbMDFE.convertCodUFtoInt(ender.UF_).ToString("00");
             if (cMDF.Length != 8) cMDF = new Random().Next(0, 100000000).ToString("00000000");
-            string chave = cUF + agora.ToString("yyMM") + emit.cnpj_ + modelo.PadLeft(2, '0') + serie.PadLeft(3, '0') +
+            string chave = cUF + dhEmi.Substring(2, 2) + dhEmi.Substring(5, 2) + emit.cnpj_ + modelo.PadLeft(2, '0') + serie.PadLeft(3, '0') +
                 numero.ToString("000000000") + tpEmis + cMDF;
             chave += digito(chave);
             id = "MDFe" + chave;
 
             StringBuilder x = new StringBuilder("<infMDFe versao=\"3.00\" Id=\"" + id + "\"><ide>");
-            x.Append(t("cUF", cUF) + t("tpAmb", cert != null && cert.ambiente_ == "1" ? "1" : "2") + t("tpEmit", ConfiguracoesMDF.getTipoEmitente()) +
+            x.Append(t("cUF", cUF) + t("tpAmb", cert != null && cert.ambiente_ == "1" ? "1" : "2") + t("tpEmit", tpEmit) +
                 t("mod", modelo) + t("serie", serie) + t("nMDF", numero.ToString()) + t("cMDF", cMDF) + t("cDV", chave.Substring(43)) +
-                t("modal", ConfiguracoesMDF.getModalidadeTransporte()) + t("dhEmi", agora.ToString("yyyy-MM-dd'T'HH:mm:sszzz", inv)) + t("tpEmis", tpEmis) +
+                t("modal", ConfiguracoesMDF.getModalidadeTransporte()) + t("dhEmi", dhEmi) + t("tpEmis", tpEmis) +
                 t("procEmi", "0") + t("verProc", Versao.versaoMDF_) + t("UFIni", carregamento[0].UF) + t("UFFim", descarga[descarga.Count - 1].municipio.UF));
             foreach (Municipios m in carregamento) x.Append("<infMunCarrega>" + t("cMunCarrega", m.cMun) + t("xMunCarrega", m.xMun) + "</infMunCarrega>");
             foreach (string uf in percurso) x.Append("<infPercurso>" + t("UFPer", uf) + "</infPercurso>");
@@ -262,6 +273,11 @@ namespace JalsaTo.cls_Manifesto
             m.id = inf.GetAttribute("Id");
             m.numero = int.Parse(v(inf, "nMDF"));
             m.cMDF = v(inf, "cMDF");
+            m.modelo = v(inf, "mod");
+            m.serie = v(inf, "serie");
+            m.tpEmit = v(inf, "tpEmit");
+            m.tpEmis = v(inf, "tpEmis");
+            m.dhEmi = v(inf, "dhEmi");
             m.lerEmitente(doc);
             foreach (XmlNode n in doc.GetElementsByTagName("infMunCarrega")) m.carregamento.Add(municipio(v(n, "cMunCarrega"), v(n, "xMunCarrega")));
             foreach (XmlNode n in doc.GetElementsByTagName("UFPer")) m.percurso.Add(n.InnerText);
