@@ -79,9 +79,9 @@ namespace Tests
             "HP07|ID110110" + chave + "01|35|1|" + Cnpj + "|" + chave + "|" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "-03:00|110110|1",
             "HP18|Carta de Correcao|CORRIGE O NOME DO PRODUTO NA NOTA|A Carta de Correcao e disciplinada pelo paragrafo 1o-A do art. 7o do Convenio S/N, de 15 de dezembro de 1970", "");
 
-        static string CaninuTxt(int ini, int fin) => "X|1|1|" + DateTime.Now.ToString("yy") + "|" + Cnpj + "|55|1|" + ini + "|" + fin + "|INUTILIZACAO DE TESTE DO SERVICO\r\n";
+        static string CaninuTxt(int ini, int fin, int serie = 1) => "X|1|1|" + DateTime.Now.ToString("yy") + "|" + Cnpj + "|55|" + serie + "|" + ini + "|" + fin + "|INUTILIZACAO DE TESTE DO SERVICO\r\n";
 
-        static string IdInut(int ini, int fin) => "35" + DateTime.Now.ToString("yy") + Cnpj + "55001" + ini.ToString("D9") + fin.ToString("D9");
+        static string IdInut(int ini, int fin, int serie = 1) => "35" + DateTime.Now.ToString("yy") + Cnpj + "55" + serie.ToString("D3") + ini.ToString("D9") + fin.ToString("D9");
 
         [Fact]
         public void ConvertTxtXmlTurnsCancellationCceAndVoidingTxtsIntoTheirRequests()
@@ -125,8 +125,9 @@ namespace Tests
         public void InutilizaNotaVoidsARangeFromItsTxt()
         {
             int n = rnd.Next(100000000, 999999000);
-            string id = IdInut(n, n + 1);
-            Converte("CANINU_" + n + ".txt", CaninuTxt(n, n + 1), id + "-ped-inu.xml");
+            // Series 650 of an NF-e: the service picks the NF-e web service by the request's mod, not by the Id's digits.
+            string id = IdInut(n, n + 1, 650);
+            Converte("CANINU_" + n + ".txt", CaninuTxt(n, n + 1, 650), id + "-ped-inu.xml");
 
             Assert.True(RunPass(ThreadInutilizaNota.initInutilizaNota,
                 () => Query("SELECT IDNOTA FROM NOTAS WHERE IDNOTA = ? AND XMLINUTILIZACAO IS NOT NULL", "#NFe" + id).Length > 0));

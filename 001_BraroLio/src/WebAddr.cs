@@ -271,8 +271,6 @@ namespace BraroLio
             }
             else
             {
-                // The test branch has no _400 cases, so codes 401–407 return null here even though
-                // production lists them.
                 switch (tipo)
                 {
                     case NFERECEPCAO:
@@ -303,6 +301,18 @@ namespace BraroLio
                         return "AAAAAAAAAAAA";
                     case RECEPCAOEVENTO_310:
                         return "https://nfe-homologacao.svrs.rs.gov.br/ws/recepcaoevento/recepcaoevento.asmx";
+                    case NFEINUTILIZACAO_400:
+                        return "AAAAAAAAA";
+                    case NFECONSULTAPROTOCOLO_400:
+                        return "https://nfe-homologacao.svrs.rs.gov.br/ws/NfeConsulta/NfeConsulta4.asmx";
+                    case NFESTATUSSERVICO_400:
+                        return "https://nfe-homologacao.svrs.rs.gov.br/ws/NfeStatusServico/NfeStatusServico4.asmx";
+                    case RECEPCAOEVENTO_400:
+                        return "https://nfe-homologacao.svrs.rs.gov.br/ws/recepcaoevento/recepcaoevento4.asmx";
+                    case NFEAUTORIZACAO_400:
+                        return "https://nfe-homologacao.svrs.rs.gov.br/ws/NfeAutorizacao/NFeAutorizacao4.asmx";
+                    case NFERETAUTORIZACAO_400:
+                        return "https://nfe-homologacao.svrs.rs.gov.br/ws/NfeRetAutorizacao/NFeRetAutorizacao4.asmx";
 
                     default:
                         return null;
@@ -373,8 +383,6 @@ namespace BraroLio
             }
             else
             {
-                // As in the RS method, the test branch has no _400 cases, so those codes return
-                // null.
                 switch (tipo)
                 {
                     case NFERECEPCAO:
@@ -408,6 +416,18 @@ namespace BraroLio
                         return "AAAAAAAAAAAA";
                     case RECEPCAOEVENTO_310:
                         return "https://hom.svc.fazenda.gov.br/RecepcaoEvento/RecepcaoEvento.asmx";
+                    case NFEINUTILIZACAO_400:
+                        return "AAAAAAAAA";
+                    case NFECONSULTAPROTOCOLO_400:
+                        return "https://hom.svc.fazenda.gov.br/NFeConsultaProtocolo4/NFeConsultaProtocolo4.asmx";
+                    case NFESTATUSSERVICO_400:
+                        return "https://hom.svc.fazenda.gov.br/NFeStatusServico4/NFeStatusServico4.asmx";
+                    case RECEPCAOEVENTO_400:
+                        return "https://hom.svc.fazenda.gov.br/NFeRecepcaoEvento4/NFeRecepcaoEvento4.asmx";
+                    case NFEAUTORIZACAO_400:
+                        return "https://hom.svc.fazenda.gov.br/NFeAutorizacao4/NFeAutorizacao4.asmx";
+                    case NFERETAUTORIZACAO_400:
+                        return "https://hom.svc.fazenda.gov.br/NFeRetAutorizacao4/NFeRetAutorizacao4.asmx";
 
                     default:
                         return null;

@@ -65,9 +65,7 @@ namespace WeldeRen
                         // a leading "#".
                         string _tagRequest = _elementXMLRequest[0].Attributes[0].Value;
                         string nomeArqTemp = Path.GetFileNameWithoutExtension(fileXML);
-                        // The UF is read from characters 21 and 22 of the file name. A shorter
-                        // name throws and the file is skipped with a log entry.
-                        string uf = nomeArqTemp.Substring(20, 2);
+                        string uf = _XMLRequest.GetElementsByTagName("mod")[0].InnerText;
                         // Stripping "ped", "inu", "xml" and "-" leaves the key used as the note
                         // id. That key is prefixed with "#NFe" below for the database calls.
                         nomeArqTemp = nomeArqTemp.Replace("ped", "");
