@@ -123,8 +123,9 @@ namespace MailBee.Mime
         {
             var mime = new MimeKit.MimeMessage();
             foreach (string a in From.Items) mime.From.Add(MimeKit.MailboxAddress.Parse(a));
-            foreach (string a in To.Items) mime.To.Add(MimeKit.MailboxAddress.Parse(a));
-            foreach (string a in Cc.Items) mime.Cc.Add(MimeKit.MailboxAddress.Parse(a));
+            // An address that can't be parsed is left out; with no recipient left the send fails.
+            AddValid(mime.To, To.Items);
+            AddValid(mime.Cc, Cc.Items);
             mime.Subject = Subject ?? "";
             var body = new MimeKit.BodyBuilder { HtmlBody = BodyHtmlText, TextBody = BodyPlainText };
             foreach (Attachment at in Attachments) body.Attachments.Add(at.Filename, at.GetData());
@@ -133,6 +134,12 @@ namespace MailBee.Mime
                 foreach (MimeKit.TextPart part in mime.BodyParts.OfType<MimeKit.TextPart>())
                     part.SetText(Charset, part.Text);
             return mime;
+        }
+
+        static void AddValid(MimeKit.InternetAddressList list, IEnumerable<string> addresses)
+        {
+            foreach (string a in addresses)
+                if (MimeKit.MailboxAddress.TryParse(a, out MimeKit.MailboxAddress m)) list.Add(m);
         }
 
         internal static MailMessage FromMime(MimeKit.MimeMessage mime, int index)

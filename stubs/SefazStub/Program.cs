@@ -23,7 +23,6 @@ namespace SefazStub
     static class Program
     {
         public static string CaDir = "run/ca", DataDir = "run";
-        static readonly bool Trace = Environment.GetEnvironmentVariable("SEFAZSTUB_TRACE") == "1"; // logs whole bodies
 
         static void Main(string[] args)
         {
@@ -78,7 +77,6 @@ namespace SefazStub
                         try { Dispatch(host, path, req, out status, out ctype, out body); }
                         catch (Exception e) { status = 500; ctype = "text/plain; charset=utf-8"; body = "stand-in error: " + e.Message; Log("ERROR " + e); }
                         Log($"{req.Method} {scheme}://{host}{path} -> {status} {Summary(body)}");
-                        if (Trace) Log("request:\n" + string.Join("\n", req.Headers.Select(x => x.Key + ": " + x.Value)) + "\n\n" + Encoding.UTF8.GetString(req.Body) + "\nanswer:\n" + body);
                         byte[] b = Encoding.UTF8.GetBytes(body);
                         Raw(s, $"HTTP/1.1 {status} {(status == 200 ? "OK" : "Error")}\r\nContent-Type: {ctype}\r\nContent-Length: {b.Length}\r\n" + (req.Close ? "Connection: close\r\n" : "") + "\r\n");
                         s.Write(b, 0, b.Length);
