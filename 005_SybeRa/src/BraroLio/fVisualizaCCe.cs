@@ -215,6 +215,30 @@ namespace BraroLio
             frm.ShowDialog();
         }
 
+        private void btnValidaSchema_Click(object sender, System.EventArgs e)
+        {
+            if (this.lstNotas.SelectedIndices.Count == 0)
+                return;
+            try
+            {
+                // Validates the letter's signed XML (column 7). A null result means it passed.
+                ValidadorSchemaXML vs = new ValidadorSchemaXML();
+                String retSchema = vs.validaXML_CCE(this.lstNotas.SelectedItems[0].SubItems[7].Text);
+                if (retSchema != null)
+                {
+                    fVisualizaErrosSchema f = new fVisualizaErrosSchema();
+                    f.loadStringErros(retSchema);
+                    f.ShowDialog();
+                }
+                else
+                    MessageBox.Show("Schema Válido");
+            }
+            catch (System.Exception exc)
+            {
+                MessageBox.Show("Erro btnValidaSchema_Click()\n" + exc.Message);
+            }
+        }
+
         private void btnMarkAllNfe_Click(object sender, System.EventArgs e)
         {
             if (this.lstNotas.Items.Count > 0)
@@ -637,6 +661,7 @@ namespace BraroLio
             this.btnValidaSchema.Text = "Valida XML";
             this.btnValidaSchema.TextAlign = System.Drawing.ContentAlignment.MiddleRight;
             this.btnValidaSchema.UseVisualStyleBackColor = true;
+            this.btnValidaSchema.Click += new System.EventHandler(this.btnValidaSchema_Click);
             // 
             // btnFechar
             // 

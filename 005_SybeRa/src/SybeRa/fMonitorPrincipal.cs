@@ -688,8 +688,7 @@ namespace SybeRa
                 }
 
                 // An NFS with 100 is first imported into the print tables, then printed by the
-                // number, series and type read from the return. Those elements are looked up only
-                // in the tipos_complexos namespace, so copies outside it are not found.
+                // number, series and type of its RPS (IdentificacaoRps, tipos_complexos namespace).
                 if (stStatus.Equals("100"))
                 {
                     XmlDocument retNFS = new XmlDocument();
@@ -697,11 +696,12 @@ namespace SybeRa
 
                     BraroLio.dbNfe.importaXmlNfsToImpressao(lstNotas.SelectedItems[0].Text, retNFS.InnerXml);
 
-                    XmlNodeList cRel = retNFS.GetElementsByTagName("Numero", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd");
+                    XmlElement rps = (XmlElement)retNFS.GetElementsByTagName("IdentificacaoRps", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd")[0];
+                    XmlNodeList cRel = rps.GetElementsByTagName("Numero", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd");
                     int numIntRel = Convert.ToInt32(cRel[0].InnerText);
-                    cRel = retNFS.GetElementsByTagName("Serie", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd");
+                    cRel = rps.GetElementsByTagName("Serie", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd");
                     int serIntRel = Convert.ToInt32(cRel[0].InnerText);
-                    cRel = retNFS.GetElementsByTagName("Tipo", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd");
+                    cRel = rps.GetElementsByTagName("Tipo", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd");
                     int txIntRel = Convert.ToInt32(cRel[0].InnerText);
 
                     ArtNFsDanfe.NFs_Danfe nf = new ArtNFsDanfe.NFs_Danfe();
@@ -1134,7 +1134,7 @@ namespace SybeRa
             // both end here without queuing.
             if (input.Trim().Length > 0)
             {
-                if (tipoNota.Equals("NFE"))
+                if (tipoNota.Equals("NFE") || tipoNota.Equals("NFCE"))
                 {
                     if (BraroLio.dbNfe.insertNFEParaEnvioEmail(nota, input, c.servidor_, Convert.ToString(c.porta_), c.banco_, c.usuario_, c.senha_, c.protocoloBanco_))
                         MessageBox.Show("A Nota será enviada automaticamente");
