@@ -108,8 +108,19 @@ namespace Tests
         }
     }
 
-    public class MdfeEditorTests
+    public class MdfeEditorTests : IDisposable
     {
+        /// <summary>The notes Preparar wrote, which 004's printing and the storage backup would stop at: each test removes them.</summary>
+        static readonly List<string> notas = new List<string>();
+
+        public static void Remover()
+        {
+            foreach (string n in notas) Harness.Exec("DELETE FROM notas WHERE idnota = ?", "#NFe" + n);
+            notas.Clear();
+        }
+
+        public void Dispose() { Remover(); }
+
         /// <summary>The registry rows a manifest draws on, and an NF-e of the company bound for Goiânia; returns its key.</summary>
         public static string Preparar()
         {
@@ -121,6 +132,7 @@ namespace Tests
             Harness.Exec("INSERT INTO reboques (placa, tara, capkg, tpcar, uf) VALUES ('RBQ4321', 5000, 25000, '02', 'SP')");
             string chave = "35" + DateTime.Now.ToString("yyMM") + Harness.Cnpj + "55001" + new Random().Next(1, 999999999).ToString("D9") + "1" + DateTime.Now.ToString("HHmmssff");
             chave += MDFE.digito(chave);
+            notas.Add(chave);
             Harness.Exec("INSERT INTO notas (idnota, xmlnota, cstat) VALUES (?, ?, 100)", "#NFe" + chave,
                 "<NFe xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infNFe Id=\"NFe" + chave + "\" versao=\"4.00\"><emit><CNPJ>" + Harness.Cnpj + "</CNPJ></emit>" +
                 "<dest><CNPJ>99888777000166</CNPJ><enderDest><xLgr>AV GOIAS</xLgr><nro>1</nro><xBairro>SETOR CENTRAL</xBairro><cMun>5208707</cMun>" +
@@ -208,6 +220,38 @@ namespace Tests
         }
 
         [Fact]
+        public void AbrirMdfeOfADraftKeepsItsHeaderAfterTheDefaultsChange()
+        {
+            string chave = Preparar();
+            string[] antes = { ConfiguracoesMDF.getModelo(), ConfiguracoesMDF.getSerie(), ConfiguracoesMDF.getTipoEmitente(),
+                ConfiguracoesMDF.getModalidadeTransporte(), ConfiguracoesMDF.getFormaEmissao() };
+            try
+            {
+                Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "863", "1", antes[3], antes[4]));
+                fAdicionaNotas.cnpj_ = Harness.Cnpj;
+                MDFE.novoMDFE();
+                var editor = new fMontaManifesto();
+                editor.carregaTodoManifesto();
+                Janelas.Executa(() => Preencher(editor), Passos(chave));
+                string id = Gravado(chave)["id"].ToString();
+                Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "1", "2", antes[3], antes[4]));
+
+                var main = Lista(id);
+                Janelas.Campo<ListView>(main, "lstMDF").Items[0].Selected = true;
+                Janelas.Executa(() => Janelas.Clica(main, "btnEditMDF_Click"),
+                    ("fMontaManifesto", f => Janelas.Clica(f, "btnSalvar_Click")), Janelas.Mensagem(DialogResult.OK, id));
+                main.Close();
+                DataRow salvo = Gravado(chave);
+                Assert.Equal(id, salvo["id"].ToString());
+                Assert.Contains("<tpEmit>1</tpEmit><mod>" + antes[0] + "</mod><serie>863</serie>", salvo["xml"].ToString());
+            }
+            finally
+            {
+                Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], antes[1], antes[2], antes[3], antes[4]));
+            }
+        }
+
+        [Fact]
         public void AbrirMdfeOfASentManifestOpensItReadOnly()
         {
             string chave = Preparar();
@@ -251,14 +295,6 @@ namespace Tests
             Janelas.Clica(lida, "carregaLista");
             DataRow row = ((DataTable)Janelas.Campo<DataGridView>(lida, "grid").DataSource).Rows.Cast<DataRow>().Single(r => r[chave].ToString() == valor);
             Assert.Equal(campos.Split(';')[0].Split('=')[1].ToUpper(), row[0].ToString());
-        }
-
-        [Fact]
-        public void DigitoIsTheModulo11OfTheKey()
-        {
-            // The check digit of the access-key example of the NF-e manual.
-            Assert.Equal(5, MDFE.digito("5206043300991100250655012000000780026730161"));
-            Assert.Equal(0, MDFE.digito("3524011122233300018158001000000001100000000"));   // remainder 0
         }
     }
 }

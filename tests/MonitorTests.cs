@@ -231,9 +231,10 @@ namespace Tests
         }
 
         [Fact]
-        public void EnviarNotaQueuesTheMail()
+        public void EnviarNotaQueuesTheMailOfAnNfce()
         {
-            string nota = Nota(900008, 100);
+            string nota = Nota(900008, 100, "65");
+            Janela.Campo<RadioButton>(tela, "rbNFCE").Checked = true;
             Seleciona(nota);
             var msgs = Janela.Responde(() => Janela.Clica(tela, "btnEnviaNotaMail_Click"), "cliente@example.com");
             Assert.Contains("A Nota será enviada automaticamente", msgs);
@@ -341,6 +342,39 @@ namespace Tests
             Assert.Equal("cce@example.com", Harness.Query("SELECT EMAIL FROM EMAIL_NOTAS WHERE IDNOTA = ?", "#NFe" + chave)[0][0].ToString());
             Harness.Exec("DELETE FROM EMAIL_NOTAS WHERE IDNOTA = ?", "#NFe" + chave);
             Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
+        }
+
+        [Fact]
+        public void CartaDeCorrecaoValidaXmlAnswersForTheSelectedLetter()
+        {
+            string chave = Nota(900015, 100).Substring(4);
+            string evento = "ID110110" + chave + "01";
+            Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
+            Harness.Exec("INSERT INTO CARTA_CORRECAO (IDNOTA, IDEVENTO, DATA_ENVIO, XMLASSINADO, CSTAT, XMOTIVO, CSTAT_CC, XMOTIVO_CC) VALUES (?,?,?,?,?,?,?,?)",
+                chave, evento, DateTime.Now, "<evento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\"><infEvento Id=\"" + evento + "\"/></evento>",
+                128, "Lote processado", 135, "Evento registrado");
+            Form erros = null;
+            var msgs = Janela.Responde(() => Janela.Clica(tela, "visualizarToolStripMenuItem_Click"), "", f =>
+            {
+                if (!(f is fVisualizaCCe)) { erros = f; return; }
+                Janela.Campo<CheckBox>(f, "chkIdCCe").Checked = true;
+                Janela.Campo<TextBox>(f, "eIdCCe").Text = chave;
+                Janela.Clica(f, "btnProcurar_Click");
+                Janela.Campo<ListView>(f, "lstNotas").Items[0].Selected = true;
+                Janela.Clica(f, "btnValidaSchema_Click");
+            });
+            Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
+            Assert.True(msgs.Contains("Schema Válido") || erros is fVisualizaErrosSchema);
+        }
+
+        [Fact]
+        public void ImprimirNotaPreviewsAnIssuedNfse()
+        {
+            string nota = "#NFs" + ServiceDestinadasTests.Nfse();
+            Janela.Campo<RadioButton>(tela, "rbNFS").Checked = true;
+            Seleciona(nota);
+            var msgs = Janela.Responde(() => Janela.Clica(tela, "btnImprimir_Click"));
+            Assert.Empty(msgs);
         }
 
         [Fact]

@@ -32,6 +32,7 @@ namespace Tests
             {
                 Process.Start("bash", "-c 'kill $(cat \"" + lockFile + "\")'").WaitForExit();
                 Thread.Sleep(2000);
+                Harness.Exec("DELETE FROM NOTAS WHERE IDNOTA = ?", nota);
             }
         }
     }

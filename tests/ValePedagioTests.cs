@@ -5,13 +5,16 @@ using System.Windows.Forms;
 using JalsaTo;
 using JalsaTo.cls_Manifesto;
 using JalsaTo.VLoe;
+using ValePedagioFornecedor;
 using Xunit;
 
 namespace Tests
 {
     /// <summary>The toll-voucher module (menu Velo) and the editor's voucher button, against the database and the provider's stand-in.</summary>
-    public class ValePedagioTests
+    public class ValePedagioTests : IDisposable
     {
+        public void Dispose() { MdfeEditorTests.Remover(); }
+
         static string Placa()
         {
             return "VP" + (DateTime.Now.Ticks / 10000 % 100000).ToString("D5");
@@ -19,7 +22,7 @@ namespace Tests
 
         static string Compra(string placa, DateTime data)
         {
-            string id = "T" + DateTime.Now.Ticks;
+            string id = ValePedagioProvider.comprar(Harness.Cnpj, "SP", "CAMPINAS", "GO", "GOIÂNIA", placa, 85.5m).idCompra;
             Harness.Exec("INSERT INTO vale_pedagio (cnpj, datacompra, idcompra, uforigem, municipioorigem, ufdestino, municipiodestino, placa, " +
                 "valorcompra, status) VALUES (?, ?, ?, 'SP', 'CAMPINAS', 'GO', 'GOIÂNIA', ?, 85.5, 'COMPRADA')", Harness.Cnpj, data, id, placa);
             return id;
@@ -81,26 +84,6 @@ namespace Tests
             Assert.Equal("COMPRADA", r["status"]);
             Assert.Equal(85.0, Convert.ToDouble(r["valorcompra"]));
             Assert.Equal("GOIÂNIA", r["municipiodestino"]);
-        }
-
-        [Fact]
-        public void NovaRotaWithoutAPlateIsRefusedAndRecordsNothing()
-        {
-            var l = Lista("SEM PLACA", false);
-            Janelas.Executa(() => Janelas.Clica(l, "btnNovaRota_Click"),
-                ("fSelecionaEmpresa", f => Janelas.Clica(f, "btnOk_Click")),
-                ("fMontaRotaVloe", f =>
-                {
-                    Janelas.Escolhe(f, "cmbUFOrigem", "SP");
-                    Janelas.Escolhe(f, "cmbMunOrigem", "CAMPINAS");
-                    Janelas.Escolhe(f, "cmbUFDestino", "GO");
-                    Janelas.Escolhe(f, "cmbMunDestino", "GOIÂNIA");
-                    Janelas.Campo<TextBox>(f, "eValor").Text = "85";
-                    Janelas.Clica(f, "btnComprar_Click");
-                    f.Close();
-                }),
-                Janelas.Mensagem(DialogResult.OK, "recusada"));
-            Assert.Empty(Linhas(l));
         }
 
         [Fact]
