@@ -13,21 +13,23 @@ namespace JalsaTo.cls
         public static DataTable consulta(string sql, params object[] valores)
         {
             DataTable dt = new DataTable();
-            executa(sql, valores, c => new OdbcDataAdapter(c).Fill(dt));
+            executa(sql, valores, dt);
             return dt;
         }
 
         public static int executa(string sql, params object[] valores)
         {
-            int n = 0;
-            executa(sql, valores, c => n = c.ExecuteNonQuery());
-            return n;
+            return executa(sql, valores, null);
         }
 
-        private static void executa(string sql, object[] valores, Action<OdbcCommand> acao)
+        /// <summary>
+        /// With dt the rows read fill it (and 0 is returned); without, the count of rows changed.
+        /// </summary>
+        private static int executa(string sql, object[] valores, DataTable dt)
         {
             regConfig r = registros.getConfs();
-            if (r == null) throw new Exception("Parâmetros de banco não definidos!");
+            if (r == null)
+                throw new Exception("Parâmetros de banco não definidos!");
             Mysql banco = new Mysql(r.servidor_, r.porta_.ToString(), r.banco_, r.usuario_, r.senha_, r.protocoloBanco_);
             try
             {
@@ -35,7 +37,12 @@ namespace JalsaTo.cls
                 {
                     foreach (object v in valores)
                         c.Parameters.AddWithValue("?", v ?? DBNull.Value);
-                    acao(c);
+                    if (dt != null)
+                    {
+                        new OdbcDataAdapter(c).Fill(dt);
+                        return 0;
+                    }
+                    return c.ExecuteNonQuery();
                 }
             }
             finally

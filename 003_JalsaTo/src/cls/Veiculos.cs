@@ -23,8 +23,16 @@ namespace JalsaTo.cls
         {
             List<Veiculos> lista = new List<Veiculos>();
             foreach (DataRow r in Banco.consulta("SELECT nome, placa, tara, tprod, tpcar, uf FROM veiculos ORDER BY nome").Rows)
-                lista.Add(new Veiculos { nome = r["nome"] + " - " + r["placa"], placa = r["placa"].ToString(), tara = r["tara"].ToString(),
-                    tpRod = r["tprod"].ToString(), tpCar = r["tpcar"].ToString(), UF = r["uf"].ToString() });
+            {
+                Veiculos v = new Veiculos();
+                v.nome = r["nome"] + " - " + r["placa"];
+                v.placa = r["placa"].ToString();
+                v.tara = r["tara"].ToString();
+                v.tpRod = r["tprod"].ToString();
+                v.tpCar = r["tpcar"].ToString();
+                v.UF = r["uf"].ToString();
+                lista.Add(v);
+            }
             return lista;
         }
     }

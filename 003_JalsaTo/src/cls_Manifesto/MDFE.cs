@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
-using System.Linq;
 using System.Security;
 using System.Text;
 using System.Xml;
@@ -16,7 +15,8 @@ namespace JalsaTo.cls_Manifesto
     /// </summary>
     public class ValePedagio
     {
-        public string CNPJForn = "", nCompra = "";
+        public string CNPJForn = "";
+        public string nCompra = "";
         public decimal vValePed;
     }
 
@@ -48,8 +48,13 @@ namespace JalsaTo.cls_Manifesto
         public string tpEmit = "";
         public string tpEmis = "";
         public string dhEmi = "";
-        public string cMDF = "", id = "", RNTRC = "", infCpl = "", cUnid = "01";
-        public decimal vCarga, qCarga;
+        public string cMDF = "";
+        public string id = "";
+        public string RNTRC = "";
+        public string infCpl = "";
+        public string cUnid = "01";
+        public decimal vCarga;
+        public decimal qCarga;
         public List<Municipios> carregamento = new List<Municipios>();
         public List<string> percurso = new List<string>();
         public List<Descarga> descarga = new List<Descarga>();
@@ -71,7 +76,8 @@ namespace JalsaTo.cls_Manifesto
             mdf.tpEmit = ConfiguracoesMDF.getTipoEmitente();
             mdf.tpEmis = ConfiguracoesMDF.getFormaEmissao();
             regCNPJ r = regCNPJ.getRegCnpj(fAdicionaNotas.cnpj_);
-            if (r != null) mdf.emit.xNome_ = r.razao_;
+            if (r != null)
+                mdf.emit.xNome_ = r.razao_;
             try
             {
                 DataTable t = Banco.consulta("SELECT xml FROM mdfe WHERE cnpj = ? AND xml IS NOT NULL ORDER BY numero DESC", fAdicionaNotas.cnpj_);
@@ -103,7 +109,13 @@ namespace JalsaTo.cls_Manifesto
         }
 
         public Municipios[] getArrayMunicipioCarregamento() { return carregamento.ToArray(); }
-        public Municipios[] getArrayMunicipioDescarregamento() { return descarga.Select(d => d.municipio).ToArray(); }
+        public Municipios[] getArrayMunicipioDescarregamento()
+        {
+            Municipios[] a = new Municipios[descarga.Count];
+            for (int i = 0; i < descarga.Count; i++)
+                a[i] = descarga[i].municipio;
+            return a;
+        }
         public Veiculos getVeiculo() { return veiculo; }
         public ValePedagio[] getArrayValePedagio() { return vales.ToArray(); }
 
@@ -113,23 +125,38 @@ namespace JalsaTo.cls_Manifesto
         /// </summary>
         public void adicionaNFe(string chave, string xmlNFe)
         {
-            if (descarga.Any(d => d.chaves.Contains(chave))) return;
+            foreach (Descarga existente in descarga)
+                if (existente.chaves.Contains(chave))
+                    return;
             XmlDocument doc = new XmlDocument();
             doc.LoadXml(xmlNFe);
             XmlNode local = doc.GetElementsByTagName("entrega")[0] ?? doc.GetElementsByTagName("enderDest")[0];
-            if (local == null) throw new Exception("NF-e sem endereço de entrega do destinatário");
+            if (local == null)
+                throw new Exception("NF-e sem endereço de entrega do destinatário");
             string cMun = v(local, "cMun");
-            Descarga d = descarga.Find(x => x.municipio.cMun == cMun);
-            if (d == null) descarga.Add(d = new Descarga { municipio = new Municipios(v(local, "UF"), cMun, v(local, "xMun")) });
+            Descarga d = null;
+            for (int i = 0; d == null && i < descarga.Count; i++)
+                if (descarga[i].municipio.cMun == cMun)
+                    d = descarga[i];
+            if (d == null)
+            {
+                d = new Descarga();
+                d.municipio = new Municipios(v(local, "UF"), cMun, v(local, "xMun"));
+                descarga.Add(d);
+            }
             d.chaves.Add(chave);
             vCarga += dec(v(doc.DocumentElement, "vNF"));
-            foreach (XmlNode p in doc.GetElementsByTagName("pesoB")) qCarga += dec(p.InnerText);
+            foreach (XmlNode p in doc.GetElementsByTagName("pesoB"))
+                qCarga += dec(p.InnerText);
         }
 
         public void removeNFe(string chave)
         {
-            foreach (Descarga d in descarga) d.chaves.Remove(chave);
-            descarga.RemoveAll(d => d.chaves.Count == 0);
+            foreach (Descarga d in descarga)
+                d.chaves.Remove(chave);
+            for (int i = descarga.Count - 1; i >= 0; i--)
+                if (descarga[i].chaves.Count == 0)
+                    descarga.RemoveAt(i);
         }
 
         /// <summary>
@@ -140,8 +167,10 @@ namespace JalsaTo.cls_Manifesto
         public bool gravar()
         {
             valida();
-            if (numero <= 0) numero = dbMDFE.getNumeroSequencialMDFe(emit.cnpj_);
-            if (numero <= 0) return false;
+            if (numero <= 0)
+                numero = dbMDFE.getNumeroSequencialMDFe(emit.cnpj_);
+            if (numero <= 0)
+                return false;
             string xml = geraXML();
             return dbMDFE.gravaMDF(emit.cnpj_, numero, id, xml, StatusInternosMDF.STATUS_EM_DIGITACAO.getcStat(),
                 StatusInternosMDF.STATUS_EM_DIGITACAO.getxMotivo());
@@ -154,10 +183,14 @@ namespace JalsaTo.cls_Manifesto
                 { ender.cMun_, "o município do emitente" }, { veiculo.placa, "o veículo" }, { veiculo.tara, "a tara do veículo" },
                 { veiculo.tpRod, "o tipo de rodado do veículo" }, { veiculo.tpCar, "o tipo de carroceria do veículo" }, { veiculo.UF, "a UF do veículo" } };
             for (int i = 0; i < obrigatorios.GetLength(0); i++)
-                if (obrigatorios[i, 0].Trim().Length == 0) throw new Exception("Informe " + obrigatorios[i, 1] + "!");
-            if (carregamento.Count == 0) throw new Exception("Informe o município de carregamento!");
-            if (descarga.Count == 0) throw new Exception("Adicione as NF-e do manifesto!");
-            if (condutores.Count == 0) throw new Exception("Informe o condutor do veículo!");
+                if (obrigatorios[i, 0].Trim().Length == 0)
+                    throw new Exception("Informe " + obrigatorios[i, 1] + "!");
+            if (carregamento.Count == 0)
+                throw new Exception("Informe o município de carregamento!");
+            if (descarga.Count == 0)
+                throw new Exception("Adicione as NF-e do manifesto!");
+            if (condutores.Count == 0)
+                throw new Exception("Informe o condutor do veículo!");
         }
 
         /// <summary>
@@ -170,7 +203,8 @@ namespace JalsaTo.cls_Manifesto
             if (dhEmi.Length == 0)
                 dhEmi = DateTime.Now.ToString("yyyy-MM-dd'T'HH:mm:sszzz", inv);
             string cUF = dbMDFE.convertCodUFtoInt(ender.UF_).ToString("00");
-            if (cMDF.Length != 8) cMDF = new Random().Next(0, 100000000).ToString("00000000");
+            if (cMDF.Length != 8)
+                cMDF = new Random().Next(0, 100000000).ToString("00000000");
             string chave = cUF + dhEmi.Substring(2, 2) + dhEmi.Substring(5, 2) + emit.cnpj_ + modelo.PadLeft(2, '0') + serie.PadLeft(3, '0') +
                 numero.ToString("000000000") + tpEmis + cMDF;
             chave += digito(chave);
@@ -181,8 +215,10 @@ namespace JalsaTo.cls_Manifesto
                 t("mod", modelo) + t("serie", serie) + t("nMDF", numero.ToString()) + t("cMDF", cMDF) + t("cDV", chave.Substring(43)) +
                 t("modal", ConfiguracoesMDF.getModalidadeTransporte()) + t("dhEmi", dhEmi) + t("tpEmis", tpEmis) +
                 t("procEmi", "0") + t("verProc", Versao.versaoMDF_) + t("UFIni", carregamento[0].UF) + t("UFFim", descarga[descarga.Count - 1].municipio.UF));
-            foreach (Municipios m in carregamento) x.Append("<infMunCarrega>" + t("cMunCarrega", m.cMun) + t("xMunCarrega", m.xMun) + "</infMunCarrega>");
-            foreach (string uf in percurso) x.Append("<infPercurso>" + t("UFPer", uf) + "</infPercurso>");
+            foreach (Municipios m in carregamento)
+                x.Append("<infMunCarrega>" + t("cMunCarrega", m.cMun) + t("xMunCarrega", m.xMun) + "</infMunCarrega>");
+            foreach (string uf in percurso)
+                x.Append("<infPercurso>" + t("UFPer", uf) + "</infPercurso>");
             x.Append("</ide><emit>" + t("CNPJ", emit.cnpj_) + t("IE", emit.ie_) + t("xNome", emit.xNome_) + t("xFant", emit.xFant_, true) +
                 "<enderEmit>" + t("xLgr", ender.xLgr_) + t("nro", ender.nro_) + t("xCpl", ender.xCpl_, true) + t("xBairro", ender.xBairro_) +
                 t("cMun", ender.cMun_) + t("xMun", ender.xMun_) + t("CEP", ender.CEP_, true) + t("UF", ender.UF_) + t("fone", ender.fone_, true) +
@@ -201,20 +237,25 @@ namespace JalsaTo.cls_Manifesto
                 x.Append("</infANTT>");
             }
             x.Append("<veicTracao>" + t("placa", veiculo.placa) + t("tara", veiculo.tara) + t("capKG", veiculo.capKG, true));
-            foreach (string[] c in condutores) x.Append("<condutor>" + t("xNome", c[0]) + t("CPF", c[1]) + "</condutor>");
+            foreach (string[] c in condutores)
+                x.Append("<condutor>" + t("xNome", c[0]) + t("CPF", c[1]) + "</condutor>");
             x.Append(t("tpRod", veiculo.tpRod) + t("tpCar", veiculo.tpCar) + t("UF", veiculo.UF) + "</veicTracao>");
             foreach (Veiculos r in reboques)
                 x.Append("<veicReboque>" + t("placa", r.placa) + t("tara", r.tara) + t("capKG", r.capKG) + t("tpCar", r.tpCar) + t("UF", r.UF) + "</veicReboque>");
             x.Append("</rodo></infModal><infDoc>");
+            int qNFe = 0;
             foreach (Descarga d in descarga)
             {
                 x.Append("<infMunDescarga>" + t("cMunDescarga", d.municipio.cMun) + t("xMunDescarga", d.municipio.xMun));
-                foreach (string ch in d.chaves) x.Append("<infNFe>" + t("chNFe", ch) + "</infNFe>");
+                foreach (string ch in d.chaves)
+                    x.Append("<infNFe>" + t("chNFe", ch) + "</infNFe>");
                 x.Append("</infMunDescarga>");
+                qNFe += d.chaves.Count;
             }
-            x.Append("</infDoc><tot>" + t("qNFe", descarga.Sum(d => d.chaves.Count).ToString()) + t("vCarga", vCarga.ToString("0.00", inv)) +
+            x.Append("</infDoc><tot>" + t("qNFe", qNFe.ToString()) + t("vCarga", vCarga.ToString("0.00", inv)) +
                 t("cUnid", cUnid) + t("qCarga", qCarga.ToString("0.0000", inv)) + "</tot>");
-            if (infCpl.Trim().Length > 0) x.Append("<infAdic>" + t("infCpl", infCpl) + "</infAdic>");
+            if (infCpl.Trim().Length > 0)
+                x.Append("<infAdic>" + t("infCpl", infCpl) + "</infAdic>");
             return x.Append("</infMDFe>").ToString();
         }
 
@@ -258,10 +299,20 @@ namespace JalsaTo.cls_Manifesto
         private void lerEmitente(XmlDocument doc)
         {
             XmlNode e = doc.GetElementsByTagName("emit")[0], en = doc.GetElementsByTagName("enderEmit")[0];
-            emit.cnpj_ = v(e, "CNPJ"); emit.ie_ = v(e, "IE"); emit.xNome_ = v(e, "xNome"); emit.xFant_ = v(e, "xFant");
-            ender.xLgr_ = v(en, "xLgr"); ender.nro_ = v(en, "nro"); ender.xCpl_ = v(en, "xCpl"); ender.xBairro_ = v(en, "xBairro");
-            ender.cMun_ = v(en, "cMun"); ender.xMun_ = v(en, "xMun"); ender.CEP_ = v(en, "CEP"); ender.UF_ = v(en, "UF");
-            ender.fone_ = v(en, "fone"); ender.email_ = v(en, "email");
+            emit.cnpj_ = v(e, "CNPJ");
+            emit.ie_ = v(e, "IE");
+            emit.xNome_ = v(e, "xNome");
+            emit.xFant_ = v(e, "xFant");
+            ender.xLgr_ = v(en, "xLgr");
+            ender.nro_ = v(en, "nro");
+            ender.xCpl_ = v(en, "xCpl");
+            ender.xBairro_ = v(en, "xBairro");
+            ender.cMun_ = v(en, "cMun");
+            ender.xMun_ = v(en, "xMun");
+            ender.CEP_ = v(en, "CEP");
+            ender.UF_ = v(en, "UF");
+            ender.fone_ = v(en, "fone");
+            ender.email_ = v(en, "email");
         }
 
         private static MDFE ler(string xml)
@@ -279,22 +330,47 @@ namespace JalsaTo.cls_Manifesto
             m.tpEmis = v(inf, "tpEmis");
             m.dhEmi = v(inf, "dhEmi");
             m.lerEmitente(doc);
-            foreach (XmlNode n in doc.GetElementsByTagName("infMunCarrega")) m.carregamento.Add(municipio(v(n, "cMunCarrega"), v(n, "xMunCarrega")));
-            foreach (XmlNode n in doc.GetElementsByTagName("UFPer")) m.percurso.Add(n.InnerText);
+            foreach (XmlNode n in doc.GetElementsByTagName("infMunCarrega"))
+                m.carregamento.Add(municipio(v(n, "cMunCarrega"), v(n, "xMunCarrega")));
+            foreach (XmlNode n in doc.GetElementsByTagName("UFPer"))
+                m.percurso.Add(n.InnerText);
             foreach (XmlNode n in doc.GetElementsByTagName("infMunDescarga"))
             {
-                Descarga d = new Descarga { municipio = municipio(v(n, "cMunDescarga"), v(n, "xMunDescarga")) };
-                foreach (XmlNode c in ((XmlElement)n).GetElementsByTagName("chNFe")) d.chaves.Add(c.InnerText);
+                Descarga d = new Descarga();
+                d.municipio = municipio(v(n, "cMunDescarga"), v(n, "xMunDescarga"));
+                foreach (XmlNode c in ((XmlElement)n).GetElementsByTagName("chNFe"))
+                    d.chaves.Add(c.InnerText);
                 m.descarga.Add(d);
             }
             m.RNTRC = v(inf, "RNTRC");
             foreach (XmlNode n in doc.GetElementsByTagName("disp"))
-                m.vales.Add(new ValePedagio { CNPJForn = v(n, "CNPJForn"), nCompra = v(n, "nCompra"), vValePed = dec(v(n, "vValePed")) });
-            foreach (XmlNode n in doc.GetElementsByTagName("condutor")) m.condutores.Add(new[] { v(n, "xNome"), v(n, "CPF") });
+            {
+                ValePedagio vp = new ValePedagio();
+                vp.CNPJForn = v(n, "CNPJForn");
+                vp.nCompra = v(n, "nCompra");
+                vp.vValePed = dec(v(n, "vValePed"));
+                m.vales.Add(vp);
+            }
+            foreach (XmlNode n in doc.GetElementsByTagName("condutor"))
+                m.condutores.Add(new string[] { v(n, "xNome"), v(n, "CPF") });
             XmlNode vt = doc.GetElementsByTagName("veicTracao")[0];
-            m.veiculo = new Veiculos { placa = v(vt, "placa"), tara = v(vt, "tara"), capKG = v(vt, "capKG"), tpRod = v(vt, "tpRod"), tpCar = v(vt, "tpCar"), UF = v(vt, "UF") };
+            m.veiculo = new Veiculos();
+            m.veiculo.placa = v(vt, "placa");
+            m.veiculo.tara = v(vt, "tara");
+            m.veiculo.capKG = v(vt, "capKG");
+            m.veiculo.tpRod = v(vt, "tpRod");
+            m.veiculo.tpCar = v(vt, "tpCar");
+            m.veiculo.UF = v(vt, "UF");
             foreach (XmlNode n in doc.GetElementsByTagName("veicReboque"))
-                m.reboques.Add(new Veiculos { placa = v(n, "placa"), tara = v(n, "tara"), capKG = v(n, "capKG"), tpCar = v(n, "tpCar"), UF = v(n, "UF") });
+            {
+                Veiculos r = new Veiculos();
+                r.placa = v(n, "placa");
+                r.tara = v(n, "tara");
+                r.capKG = v(n, "capKG");
+                r.tpCar = v(n, "tpCar");
+                r.UF = v(n, "UF");
+                m.reboques.Add(r);
+            }
             m.vCarga = dec(v(inf, "vCarga"));
             m.qCarga = dec(v(inf, "qCarga"));
             m.cUnid = v(inf, "cUnid");
