@@ -57,7 +57,7 @@ namespace ArtNFsDanfe
             if (impressora != null && impressora.Trim().Length > 0)
                 doc.PrinterSettings.PrinterName = impressora.Trim();
             doc.PrinterSettings.Copies = (short)Math.Max(copias, 1);
-            doc.BeginPrint += (s, e) => proximaLinha = 0;
+            doc.BeginPrint += new PrintEventHandler(iniciaImpressao);
             doc.PrintPage += new PrintPageEventHandler(imprimePagina);
 
             if (!imprimir)
@@ -119,6 +119,11 @@ namespace ArtNFsDanfe
                 l.Add(campo("OUTRAS_INFORMACOES"));
             }
             return l;
+        }
+
+        private void iniciaImpressao(object sender, PrintEventArgs e)
+        {
+            proximaLinha = 0;
         }
 
         private void imprimePagina(object sender, PrintPageEventArgs e)

@@ -53,7 +53,12 @@ namespace BraroLio
                 // The profile's companies, when it names any, limit the list to their documents.
                 string[] cnpjs = fLogin.perfil.cnpjs.Split(new char[] { '|' }, StringSplitOptions.RemoveEmptyEntries);
                 if (cnpjs.Length > 0)
-                    sql += " WHERE cnpj IN (" + String.Join(",", Array.ConvertAll(cnpjs, x => "?")) + ")";
+                {
+                    string[] marcas = new string[cnpjs.Length];
+                    for (int i = 0; i < marcas.Length; i++)
+                        marcas[i] = "?";
+                    sql += " WHERE cnpj IN (" + String.Join(",", marcas) + ")";
+                }
                 OdbcCommand cmd = m.getStatement(sql + " ORDER BY demi");
                 foreach (string cnpj in cnpjs)
                     cmd.Parameters.Add("@cnpj", OdbcType.VarChar).Value = cnpj.Trim();
