@@ -371,6 +371,8 @@ namespace Tests
         public void ImprimirNotaPreviewsAnIssuedNfse()
         {
             string nota = "#NFs" + ServiceDestinadasTests.Nfse();
+            // An NFS-e's IDNOTA holds no CNPJ: a user limited to the company's CNPJ would not list it.
+            fLogin.perfil.cnpjs = "";
             Janela.Campo<RadioButton>(tela, "rbNFS").Checked = true;
             Seleciona(nota);
             var msgs = Janela.Responde(() => Janela.Clica(tela, "btnImprimir_Click"));
