@@ -175,6 +175,17 @@ namespace Tests
             return Harness.Query("SELECT id, cstat, xml, xmlassinado FROM mdfe WHERE xml LIKE ?", "%" + chave + "%").Single();
         }
 
+        /// <summary>A new manifest of the note, filled and saved in the editor as a user does; returns its id.</summary>
+        static string Rascunho(string chave)
+        {
+            fAdicionaNotas.cnpj_ = Harness.Cnpj;
+            MDFE.novoMDFE();
+            var editor = new fMontaManifesto();
+            editor.carregaTodoManifesto();
+            Janelas.Executa(() => Preencher(editor), Passos(chave));
+            return Gravado(chave)["id"].ToString();
+        }
+
         /// <summary>The main window, shown, lists the manifest by its key (Procurar).</summary>
         static fMdfePrincipal Lista(string id)
         {
@@ -228,12 +239,7 @@ namespace Tests
             try
             {
                 Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "863", "1", antes[3], antes[4]));
-                fAdicionaNotas.cnpj_ = Harness.Cnpj;
-                MDFE.novoMDFE();
-                var editor = new fMontaManifesto();
-                editor.carregaTodoManifesto();
-                Janelas.Executa(() => Preencher(editor), Passos(chave));
-                string id = Gravado(chave)["id"].ToString();
+                string id = Rascunho(chave);
                 Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "1", "2", antes[3], antes[4]));
 
                 var main = Lista(id);
@@ -255,12 +261,7 @@ namespace Tests
         public void AbrirMdfeOfASentManifestOpensItReadOnly()
         {
             string chave = Preparar();
-            fAdicionaNotas.cnpj_ = Harness.Cnpj;
-            MDFE.novoMDFE();
-            var editor = new fMontaManifesto();
-            editor.carregaTodoManifesto();
-            Janelas.Executa(() => Preencher(editor), Passos(chave));
-            string id = Gravado(chave)["id"].ToString();
+            string id = Rascunho(chave);
             Assert.True(dbMDFE.setMDfToEnvio(id));
             Enviado(id);
 

@@ -314,18 +314,19 @@ namespace Tests
         }
 
         [Fact]
-        public void CartaDeCorrecaoSearchesShowsAndMailsTheLetter()
+        public void CartaDeCorrecaoSearchesShowsMailsAndValidatesTheLetter()
         {
             string chave = Nota(900013, 100).Substring(4);
             string evento = "ID110110" + chave + "01";
             Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
             Harness.Exec("INSERT INTO CARTA_CORRECAO (IDNOTA, IDEVENTO, DATA_ENVIO, XMLASSINADO, CSTAT, XMOTIVO, CSTAT_CC, XMOTIVO_CC) VALUES (?,?,?,?,?,?,?,?)",
-                chave, evento, DateTime.Now, "<evento><infEvento Id=\"" + evento + "\"/></evento>", 128, "Lote processado", 135, "Evento registrado");
+                chave, evento, DateTime.Now, "<evento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\"><infEvento Id=\"" + evento + "\"/></evento>",
+                128, "Lote processado", 135, "Evento registrado");
             int achadas = -1;
-            Form xml = null;
+            var janelas = new List<Form>();
             var msgs = Janela.Responde(() => Janela.Clica(tela, "visualizarToolStripMenuItem_Click"), "cce@example.com", f =>
             {
-                if (!(f is fVisualizaCCe)) { xml = f; return; }
+                if (!(f is fVisualizaCCe)) { janelas.Add(f); return; }
                 Janela.Campo<CheckBox>(f, "chkIdCCe").Checked = true;
                 Janela.Campo<TextBox>(f, "eIdCCe").Text = chave;
                 Janela.Clica(f, "btnProcurar_Click");
@@ -334,37 +335,17 @@ namespace Tests
                 l.Items[0].Selected = true;
                 Janela.Clica(f, "btnVisualizarNota_Click");
                 Janela.Clica(f, "btnEnviaNotaMail_Click");
+                Janela.Clica(f, "btnValidaSchema_Click");
             });
             Assert.Equal(1, achadas);
-            Assert.IsType<fVisualizaXml>(xml);
-            Assert.Equal(evento, xml.Text);
+            Assert.IsType<fVisualizaXml>(janelas[0]);
+            Assert.Equal(evento, janelas[0].Text);
+            // Valida XML answers: the schema's verdict or the window with its errors.
+            Assert.True(msgs.Contains("Schema Válido") || janelas.Last() is fVisualizaErrosSchema);
             Assert.Contains("A CCe será enviada automaticamente", msgs);
             Assert.Equal("cce@example.com", Harness.Query("SELECT EMAIL FROM EMAIL_NOTAS WHERE IDNOTA = ?", "#NFe" + chave)[0][0].ToString());
             Harness.Exec("DELETE FROM EMAIL_NOTAS WHERE IDNOTA = ?", "#NFe" + chave);
             Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
-        }
-
-        [Fact]
-        public void CartaDeCorrecaoValidaXmlAnswersForTheSelectedLetter()
-        {
-            string chave = Nota(900015, 100).Substring(4);
-            string evento = "ID110110" + chave + "01";
-            Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
-            Harness.Exec("INSERT INTO CARTA_CORRECAO (IDNOTA, IDEVENTO, DATA_ENVIO, XMLASSINADO, CSTAT, XMOTIVO, CSTAT_CC, XMOTIVO_CC) VALUES (?,?,?,?,?,?,?,?)",
-                chave, evento, DateTime.Now, "<evento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\"><infEvento Id=\"" + evento + "\"/></evento>",
-                128, "Lote processado", 135, "Evento registrado");
-            Form erros = null;
-            var msgs = Janela.Responde(() => Janela.Clica(tela, "visualizarToolStripMenuItem_Click"), "", f =>
-            {
-                if (!(f is fVisualizaCCe)) { erros = f; return; }
-                Janela.Campo<CheckBox>(f, "chkIdCCe").Checked = true;
-                Janela.Campo<TextBox>(f, "eIdCCe").Text = chave;
-                Janela.Clica(f, "btnProcurar_Click");
-                Janela.Campo<ListView>(f, "lstNotas").Items[0].Selected = true;
-                Janela.Clica(f, "btnValidaSchema_Click");
-            });
-            Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
-            Assert.True(msgs.Contains("Schema Válido") || erros is fVisualizaErrosSchema);
         }
 
         [Fact]
