@@ -316,16 +316,13 @@ namespace Tests
         [Fact]
         public void CartaDeCorrecaoSearchesShowsMailsAndValidatesTheLetter()
         {
-            string chave = Nota(900013, 100).Substring(4);
-            string evento = "ID110110" + chave + "01";
-            Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
-            Harness.Exec("INSERT INTO CARTA_CORRECAO (IDNOTA, IDEVENTO, DATA_ENVIO, XMLASSINADO, CSTAT, XMOTIVO, CSTAT_CC, XMOTIVO_CC) VALUES (?,?,?,?,?,?,?,?)",
-                chave, evento, DateTime.Now, "<evento xmlns=\"http://www.portalfiscal.inf.br/nfe\" versao=\"1.00\"><infEvento Id=\"" + evento + "\"/></evento>",
-                128, "Lote processado", 135, "Evento registrado");
+            string chave = ServiceMailTests.Autoriza(), evento = ServiceMailTests.Carta(chave, "R3MON CORRIGE O NOME DO PRODUTO DA NOTA UM");
             int achadas = -1;
+            string erros = null;
             var janelas = new List<Form>();
             var msgs = Janela.Responde(() => Janela.Clica(tela, "visualizarToolStripMenuItem_Click"), "cce@example.com", f =>
             {
+                if (f is fVisualizaErrosSchema) erros = Janela.Campo<TextBox>(f, "eErros").Text;
                 if (!(f is fVisualizaCCe)) { janelas.Add(f); return; }
                 Janela.Campo<CheckBox>(f, "chkIdCCe").Checked = true;
                 Janela.Campo<TextBox>(f, "eIdCCe").Text = chave;
@@ -335,17 +332,23 @@ namespace Tests
                 l.Items[0].Selected = true;
                 Janela.Clica(f, "btnVisualizarNota_Click");
                 Janela.Clica(f, "btnEnviaNotaMail_Click");
-                Janela.Clica(f, "btnValidaSchema_Click");
+                Janela.Campo<Button>(f, "btnValidaSchema").PerformClick();
+                // The same letter with a correction shorter than the schema's 15 characters.
+                Harness.Exec("UPDATE CARTA_CORRECAO SET XMLASSINADO = REPLACE(XMLASSINADO, ?, 'curta') WHERE IDNOTA = ?", "R3MON CORRIGE O NOME DO PRODUTO DA NOTA UM", chave);
+                Janela.Clica(f, "btnProcurar_Click");
+                l.Items[0].Selected = true;
+                Janela.Campo<Button>(f, "btnValidaSchema").PerformClick();
             });
             Assert.Equal(1, achadas);
             Assert.IsType<fVisualizaXml>(janelas[0]);
             Assert.Equal(evento, janelas[0].Text);
-            // Valida XML answers: the schema's verdict or the window with its errors.
-            Assert.True(msgs.Contains("Schema Válido") || janelas.Last() is fVisualizaErrosSchema);
+            Assert.Single(msgs, "Schema Válido");
+            Assert.Contains("xCorrecao", erros);
             Assert.Contains("A CCe será enviada automaticamente", msgs);
             Assert.Equal("cce@example.com", Harness.Query("SELECT EMAIL FROM EMAIL_NOTAS WHERE IDNOTA = ?", "#NFe" + chave)[0][0].ToString());
             Harness.Exec("DELETE FROM EMAIL_NOTAS WHERE IDNOTA = ?", "#NFe" + chave);
             Harness.Exec("DELETE FROM CARTA_CORRECAO WHERE IDNOTA = ?", chave);
+            Harness.Exec("DELETE FROM NOTAS WHERE IDNOTA = ?", "#NFe" + chave);
         }
 
         [Fact]

@@ -231,10 +231,7 @@ namespace BraroLio
                 XmlSchemaSet schemaSet = new XmlSchemaSet();
                 // These schemas come from the configured application folder, not the startup
                 // folder used by the NF-e methods.
-                schemaSet.Add("http://www.portalfiscal.inf.br/nfe", config.dirApp_ + "\\schemas\\nfe_v2.00.xsd");
-                schemaSet.Add("http://www.portalfiscal.inf.br/nfe", config.dirApp_ + "\\schemas\\leiauteNFe_v2.00.xsd");
-                schemaSet.Add("http://www.portalfiscal.inf.br/nfe", config.dirApp_ + "\\schemas\\enviNFe_v2.00.xsd");
-                schemaSet.Add("http://www.portalfiscal.inf.br/nfe", config.dirApp_ + "\\schemas\\tiposBasico_v1.03.xsd");
+                schemaSet.Add("http://www.portalfiscal.inf.br/nfe", config.dirApp_ + "\\schemas\\envCCe_v1.00.xsd");
 
 
                 schemaSet.Compile();
