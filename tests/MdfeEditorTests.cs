@@ -238,9 +238,9 @@ namespace Tests
                 ConfiguracoesMDF.getModalidadeTransporte(), ConfiguracoesMDF.getFormaEmissao() };
             try
             {
-                Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "863", "1", antes[3], antes[4]));
+                Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "863", "1", "1", antes[4]));
                 string id = Rascunho(chave);
-                Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "1", "2", antes[3], antes[4]));
+                Assert.Null(ConfiguracoesMDF.gravaDados(antes[0], "1", "2", "2", antes[4]));
 
                 var main = Lista(id);
                 Janelas.Campo<ListView>(main, "lstMDF").Items[0].Selected = true;
@@ -250,6 +250,7 @@ namespace Tests
                 DataRow salvo = Gravado(chave);
                 Assert.Equal(id, salvo["id"].ToString());
                 Assert.Contains("<tpEmit>1</tpEmit><mod>" + antes[0] + "</mod><serie>863</serie>", salvo["xml"].ToString());
+                Assert.Contains("<modal>1</modal>", salvo["xml"].ToString());
             }
             finally
             {

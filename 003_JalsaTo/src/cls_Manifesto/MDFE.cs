@@ -42,11 +42,12 @@ namespace JalsaTo.cls_Manifesto
         internal EnderecoEmitente ender = new EnderecoEmitente();
         /// <summary>nMDF: the row's number in table mdfe, given on the first save.</summary>
         public int numero = 0;
-        /// <summary>mod, serie, tpEmit, tpEmis and dhEmi: a new manifest takes them from mdfe_config and keeps them.</summary>
+        /// <summary>mod, serie, tpEmit, tpEmis, modal and dhEmi: a new manifest takes them from mdfe_config and keeps them.</summary>
         public string modelo = "";
         public string serie = "";
         public string tpEmit = "";
         public string tpEmis = "";
+        public string modal = "";
         public string dhEmi = "";
         public string cMDF = "";
         public string id = "";
@@ -75,6 +76,7 @@ namespace JalsaTo.cls_Manifesto
             mdf.serie = ConfiguracoesMDF.getSerie();
             mdf.tpEmit = ConfiguracoesMDF.getTipoEmitente();
             mdf.tpEmis = ConfiguracoesMDF.getFormaEmissao();
+            mdf.modal = ConfiguracoesMDF.getModalidadeTransporte();
             regCNPJ r = regCNPJ.getRegCnpj(fAdicionaNotas.cnpj_);
             if (r != null)
                 mdf.emit.xNome_ = r.razao_;
@@ -213,7 +215,7 @@ namespace JalsaTo.cls_Manifesto
             StringBuilder x = new StringBuilder("<infMDFe versao=\"3.00\" Id=\"" + id + "\"><ide>");
             x.Append(t("cUF", cUF) + t("tpAmb", cert != null && cert.ambiente_ == "1" ? "1" : "2") + t("tpEmit", tpEmit) +
                 t("mod", modelo) + t("serie", serie) + t("nMDF", numero.ToString()) + t("cMDF", cMDF) + t("cDV", chave.Substring(43)) +
-                t("modal", ConfiguracoesMDF.getModalidadeTransporte()) + t("dhEmi", dhEmi) + t("tpEmis", tpEmis) +
+                t("modal", modal) + t("dhEmi", dhEmi) + t("tpEmis", tpEmis) +
                 t("procEmi", "0") + t("verProc", Versao.versaoMDF_) + t("UFIni", carregamento[0].UF) + t("UFFim", descarga[descarga.Count - 1].municipio.UF));
             foreach (Municipios m in carregamento)
                 x.Append("<infMunCarrega>" + t("cMunCarrega", m.cMun) + t("xMunCarrega", m.xMun) + "</infMunCarrega>");
@@ -328,6 +330,7 @@ namespace JalsaTo.cls_Manifesto
             m.serie = v(inf, "serie");
             m.tpEmit = v(inf, "tpEmit");
             m.tpEmis = v(inf, "tpEmis");
+            m.modal = v(inf, "modal");
             m.dhEmi = v(inf, "dhEmi");
             m.lerEmitente(doc);
             foreach (XmlNode n in doc.GetElementsByTagName("infMunCarrega"))
