@@ -75,9 +75,13 @@ namespace Tests
             Assert.Contains("101", File.ReadAllText(OutFile("NFe_RET_" + chave + ".txt")));
         }
 
-        static string CceTxt(string chave) => string.Join("\r\n", "HP02|1.00",
+        /// <summary>A correction letter's TXT as the integration writes it, with the whole xCondUso text.</summary>
+        internal static string CceTxt(string chave, string correcao = "CORRIGE O NOME DO PRODUTO NA NOTA") => string.Join("\r\n", "HP02|1.00",
             "HP07|ID110110" + chave + "01|35|1|" + Cnpj + "|" + chave + "|" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "-03:00|110110|1",
-            "HP18|Carta de Correcao|CORRIGE O NOME DO PRODUTO NA NOTA|A Carta de Correcao e disciplinada pelo paragrafo 1o-A do art. 7o do Convenio S/N, de 15 de dezembro de 1970", "");
+            "HP18|Carta de Correcao|" + correcao + "|A Carta de Correcao e disciplinada pelo paragrafo 1o-A do art. 7o do Convenio S/N, de 15 de dezembro de 1970 " +
+            "e pode ser utilizada para regularizacao de erro ocorrido na emissao de documento fiscal, desde que o erro nao esteja relacionado com: " +
+            "I - as variaveis que determinam o valor do imposto tais como: base de calculo, aliquota, diferenca de preco, quantidade, valor da operacao ou da prestacao; " +
+            "II - a correcao de dados cadastrais que implique mudanca do remetente ou do destinatario; III - a data de emissao ou de saida.|", "");
 
         static string CaninuTxt(int ini, int fin, int serie = 1) => "X|1|1|" + DateTime.Now.ToString("yy") + "|" + Cnpj + "|55|" + serie + "|" + ini + "|" + fin + "|INUTILIZACAO DE TESTE DO SERVICO\r\n";
 

@@ -146,22 +146,16 @@ namespace Tests
         }
 
         /// <summary>
-        /// Sends a correction letter for an authorised note as the integration writes it (the whole xCondUso text),
-        /// through the service's conversion and sending jobs, until the stand-in registered it; returns its event Id.
+        /// Sends a correction letter for an authorised note through the service's conversion and sending jobs,
+        /// until the stand-in registered it; returns its event Id.
         /// </summary>
         public static string Carta(string chave, string correcao)
         {
-            string evento = "ID110110" + chave + "01";
-            Drop("CCe_" + chave + "01.txt", string.Join("\r\n", "HP02|1.00",
-                "HP07|" + evento + "|35|1|" + Cnpj + "|" + chave + "|" + DateTime.Now.ToString("yyyy-MM-ddTHH:mm:ss") + "-03:00|110110|1",
-                "HP18|Carta de Correcao|" + correcao + "|A Carta de Correcao e disciplinada pelo paragrafo 1o-A do art. 7o do Convenio S/N, de 15 de dezembro de 1970 " +
-                "e pode ser utilizada para regularizacao de erro ocorrido na emissao de documento fiscal, desde que o erro nao esteja relacionado com: " +
-                "I - as variaveis que determinam o valor do imposto tais como: base de calculo, aliquota, diferenca de preco, quantidade, valor da operacao ou da prestacao; " +
-                "II - a correcao de dados cadastrais que implique mudanca do remetente ou do destinatario; III - a data de emissao ou de saida.|", ""));
+            Drop("CCe_" + chave + "01.txt", ServiceEventsTests.CceTxt(chave, correcao));
             Assert.True(RunPass(ThreadConvertTxtXml.initConvertTxtXML, () => File.Exists(Path.Combine(In, chave + "01-cce.xml"))));
             Assert.True(RunPass(ThreadEnviaCartaCorrecao.initEnviaCartaCorrecao,
                 () => Query("SELECT IDNOTA FROM CARTA_CORRECAO WHERE IDNOTA = ? AND CSTAT_CC = 135", chave).Length > 0 && Gone(chave + "01-retcce.xml")));
-            return evento;
+            return "ID110110" + chave + "01";
         }
 
         [Fact]
