@@ -78,13 +78,13 @@ namespace BraroLio
                     // Client line layout read by getConfs: 0 is cnpj, 8 is copy count, 9 to 12 are
                     // the NFS certificate, 16 is emHorarioDeVerao and 20 to 21 are idCSC and CSC.
                     // Each client takes exactly one line, so values must not contain '|' or line
-                    // breaks.
+                    // breaks; the footer text, the one free text here, has them turned into spaces.
                     linha = c.cnpjCliente_ + "|" + c.razaoCliente_ + "|" + c.codCertificado_ + "|" + c.senhaCertificado_
                         + "|" + c.ambiente_ + "|" + c.uf_ + "|" + c.usaImpressao_.ToString() + "|" + c.impressora_
                         + "|" + c.numCopias_.ToString() + "|" + c.codCertificadoNFS_ + "|" + c.senhaCertificadoNFS_
                         + "|" + c.ambienteCertificadoNFS_ + "|" + c.ufFNS_ + "|" + c.pathLogo_ + "|"
                         + c.enviaPdf_.ToString() + "|" + c.enviaTodasNotas_.ToString() + "|"
-                        + c.emHorarioDeVerao_.ToString() + "|" + c.informacoesAdcionaisObsRodape_ + "|"
+                        + c.emHorarioDeVerao_.ToString() + "|" + (c.informacoesAdcionaisObsRodape_ ?? "").Replace("|", " ").Replace("\r", " ").Replace("\n", " ") + "|"
                         + c.emailAvisoManifestacaoDestinatario_ + "|" + c.imprimeDadosCupomRodapeNota_.ToString() + "|"
                         + c.idCSC_ + "|" + c.CSC_;
 
