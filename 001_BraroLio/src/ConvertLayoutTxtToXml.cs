@@ -1569,9 +1569,9 @@ namespace BraroLio
               xProtNFe.InnerXml = dbNfe.getXmlProcRetbyIDNota("#NFe" + IdNota);
 
               string numeroProtocolo = xProtNFe.GetElementsByTagName("nProt")[0].InnerText;
-              // OwnerDocument sends the search back to the whole document, so each value is the
-              // first matching tag anywhere in the note, not only inside emit or ide.
-              string cnpjNFe = xNFe.GetElementsByTagName("emit")[0].OwnerDocument.GetElementsByTagName("CNPJ")[0].InnerText;
+              // The CNPJ is searched inside emit only. For the other values OwnerDocument sends the
+              // search back to the whole document, so each is the first matching tag anywhere in the note.
+              string cnpjNFe = ((XmlElement)xNFe.GetElementsByTagName("emit")[0]).GetElementsByTagName("CNPJ")[0].InnerText;
               string modelo = xNFe.GetElementsByTagName("ide")[0].OwnerDocument.GetElementsByTagName("mod")[0].InnerText;
               string serie = xNFe.GetElementsByTagName("ide")[0].OwnerDocument.GetElementsByTagName("serie")[0].InnerText;
               string numeroNFe = xNFe.GetElementsByTagName("ide")[0].OwnerDocument.GetElementsByTagName("nNF")[0].InnerText;
@@ -1782,11 +1782,10 @@ namespace BraroLio
         criaXmlEnvioLote.Add(new XAttribute("xmlns", "http://www.issnetonline.com.br/webserviceabrasf/vsd/servico_enviar_lote_rps_envio.xsd"));
         criaXmlEnvioLote.Add(new XAttribute(XNamespace.Xmlns + "tc", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd"));
 
-        DateTime mydate = DateTime.Today;
-        // The batch number is built from the parts of the date, concatenated without padding, so
-        // different dates can give the same string.
-        string mydate_str = Convert.ToString(mydate.Year) + Convert.ToString(mydate.Month) + Convert.ToString(mydate.Day) +
-           Convert.ToString(mydate.Hour) + Convert.ToString(mydate.Minute) + Convert.ToString(mydate.Second) + Convert.ToString(mydate.Millisecond);
+        DateTime mydate = DateTime.Now;
+        // The batch number is the date and time to the millisecond, zero-padded to the 15 digits
+        // (yyMMddHHmmssfff) that NumeroLote takes at most.
+        string mydate_str = mydate.ToString("yyMMddHHmmssfff", System.Globalization.CultureInfo.InvariantCulture);
 
 
         var criaLoteRps = new XElement(
@@ -4140,16 +4139,17 @@ namespace BraroLio
             {
               // This inner loop reads the referenced-note fields until it reaches the end of the
               // group.
-              while (xd.NodeType != XmlNodeType.EndElement && xd.Name.Equals("refnf"))
+              while (!(xd.NodeType == XmlNodeType.EndElement && xd.Name.ToLower().Equals("refnf")))
               {
-                if (xd.NodeType == XmlNodeType.Element)
+                if (xd.NodeType == XmlNodeType.Element && !xd.IsEmptyElement)
                 {
-                  if (xd.Name.Equals("cuf")) refCUF = lerValorTag(xd);
-                  else if (xd.Name.Equals("aamm")) refAAMM = lerValorTag(xd);
-                  else if (xd.Name.Equals("cnpj")) refCNPJ = lerValorTag(xd);
-                  else if (xd.Name.Equals("mod")) refMod = lerValorTag(xd);
-                  else if (xd.Name.Equals("serie")) refSerie = lerValorTag(xd);
-                  else if (xd.Name.Equals("nnf")) refNNF = lerValorTag(xd);
+                  string refTag = xd.Name.ToLower();
+                  if (refTag.Equals("cuf")) refCUF = lerValorTag(xd);
+                  else if (refTag.Equals("aamm")) refAAMM = lerValorTag(xd);
+                  else if (refTag.Equals("cnpj")) refCNPJ = lerValorTag(xd);
+                  else if (refTag.Equals("mod")) refMod = lerValorTag(xd);
+                  else if (refTag.Equals("serie")) refSerie = lerValorTag(xd);
+                  else if (refTag.Equals("nnf")) refNNF = lerValorTag(xd);
                 }
                 xd.Read();
               }
