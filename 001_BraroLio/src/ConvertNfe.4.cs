@@ -498,7 +498,7 @@ namespace BraroLio
 
             if (dados[4].Trim().Length > 0)
             {
-                elemento = xdoc.CreateElement("pRecBC");
+                elemento = xdoc.CreateElement("pRedBC");
                 elemento.InnerText = dados[4].Trim();
                 xmlIcms51.AppendChild(elemento);
             }
@@ -572,7 +572,7 @@ namespace BraroLio
             pos++;
             if (dados[pos].Trim().Length > 0)
             {
-                elemento = xdoc.CreateElement("pRecBC");
+                elemento = xdoc.CreateElement("pRedBC");
                 elemento.InnerText = dados[pos].Trim();
                 xmlIcms51.AppendChild(elemento);
             }
@@ -676,7 +676,7 @@ namespace BraroLio
             pos++;
             if (dados[pos].Trim().Length > 0)
             {
-                elemento = xdoc.CreateElement("pRecBC");
+                elemento = xdoc.CreateElement("pRedBC");
                 elemento.InnerText = dados[pos].Trim();
                 xmlIcms51.AppendChild(elemento);
             }
