@@ -1151,10 +1151,9 @@ namespace BraroLio
             if (dados[11].Trim().Length > 0)
             {
                 item = xdoc.CreateElement("fone");
-                // Digits only: Convert.ToInt64 throws FormatException on any separator such as
-                // "(", "-" or a space, and on values beyond the Int64 range. Leading zeros are
-                // lost in the round trip, so "011234" is written as "11234".
-                item.InnerText = Convert.ToString(Convert.ToInt64(dados[11]));
+                // The separators "(", ")", "-" and spaces are removed, and the value is kept as
+                // text, so leading zeros stay.
+                item.InnerText = dados[11].Trim().Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", "");
                 no.AppendChild(item);
             }
 
