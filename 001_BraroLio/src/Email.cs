@@ -163,9 +163,9 @@ namespace BraroLio
                     && serie.Trim().Length > 0 && nNF.Trim().Length > 0 )
                 {
                     // The pattern is "<serie>-<nNF>*.pdf". With serie "1" and nNF "12" it picks
-                    // "1-12.pdf" and "1-12_a.pdf", and also "1-123.pdf", because the wildcard
-                    // follows the number directly.
-                    String [] boletos = Directory.GetFiles(conf.dirEnviaBoletosEmail_,serie + "-" + nNF +"*.pdf");
+                    // "1-12.pdf" and "1-12_a.pdf", but not "1-123.pdf", because names with a digit
+                    // right after the number are filtered out.
+                    String [] boletos = Directory.GetFiles(conf.dirEnviaBoletosEmail_,serie + "-" + nNF +"*.pdf").Where(f => Path.GetFileName(f).Length <= (serie + "-" + nNF).Length || !Char.IsDigit(Path.GetFileName(f)[(serie + "-" + nNF).Length])).ToArray();
                     foreach (String n in boletos)
                     {
                         String nomeBoleto = Path.GetFileName(n);
@@ -191,21 +191,29 @@ namespace BraroLio
             catch (Exception ex)
             {
                 // The error notice goes out only when a redirect list is configured, and it is
-                // addressed to addrErros_. It uses a new connection with no port set and an
-                // unlimited timeout. If this Send throws, the exception leaves the method instead
-                // of returning false.
+                // addressed to addrErros_. It uses a new connection on the configured port with an
+                // 8-minute timeout. If this Send throws, the error is logged and false is still
+                // returned.
                 if (conf.emailRedir_.Trim().Length > 0)
                 {
-                    MailBee.SmtpMail.Smtp mailer2 = new MailBee.SmtpMail.Smtp();
-                    mailer2.DnsServers.Clear();
-                    mailer2.SmtpServers.Clear();
-                    mailer2.SmtpServers.Add(conf.smtpMonitoramento_, conf.userMonitoramento_, conf.passMonitoramento_, authMethodArray[1]);
-                    mailer2.SmtpServers[0].Timeout = Int32.MaxValue;
-                    mailer2.From.AsString = conf.addrMonitoramento_;
-                    mailer2.To.AsString = conf.addrErros_;
-                    mailer2.Subject = "Erro de envio da nota " + idNota;
-                    mailer2.BodyPlainText = "Destinatario: " + destinatario + "\nErro: " + ex.Message;
-                    mailer2.Send();
+                    try
+                    {
+                        MailBee.SmtpMail.Smtp mailer2 = new MailBee.SmtpMail.Smtp();
+                        mailer2.DnsServers.Clear();
+                        mailer2.SmtpServers.Clear();
+                        mailer2.SmtpServers.Add(conf.smtpMonitoramento_, conf.userMonitoramento_, conf.passMonitoramento_, authMethodArray[1]);
+                        mailer2.SmtpServers[0].Timeout = 480000; /* 8 minutos */
+                        mailer2.SmtpServers[0].Port = conf.portaSmtpMonitoramento_;
+                        mailer2.From.AsString = conf.addrMonitoramento_;
+                        mailer2.To.AsString = conf.addrErros_;
+                        mailer2.Subject = "Erro de envio da nota " + idNota;
+                        mailer2.BodyPlainText = "Destinatario: " + destinatario + "\nErro: " + ex.Message;
+                        mailer2.Send();
+                    }
+                    catch (Exception exAviso)
+                    {
+                        Logs.addLog("Email", "sendMailRemessaMailBee()", exAviso.Message, idNota + "\n" + destinatario);
+                    }
                 }
 
                 Logs.addLog("Email", "sendMailRemessaMailBee()", ex.Message, idNota + "\n" + destinatario);
@@ -354,7 +362,7 @@ namespace BraroLio
                 if (conf.enviaBoletosEmail_ && Directory.Exists(conf.dirEnviaBoletosEmail_)
                     && serie.Trim().Length > 0 && nNF.Trim().Length > 0)
                 {
-                    String[] boletos = Directory.GetFiles(conf.dirEnviaBoletosEmail_, serie + "-" + nNF + "*.pdf");
+                    String[] boletos = Directory.GetFiles(conf.dirEnviaBoletosEmail_, serie + "-" + nNF + "*.pdf").Where(f => Path.GetFileName(f).Length <= (serie + "-" + nNF).Length || !Char.IsDigit(Path.GetFileName(f)[(serie + "-" + nNF).Length])).ToArray();
                     foreach (String n in boletos)
                     {
                         String nomeBoleto = Path.GetFileName(n);
@@ -377,19 +385,27 @@ namespace BraroLio
             catch (Exception ex)
             {
                 // This notice uses its own connection, so the shared session is left as it was. An
-                // exception thrown here propagates to the caller.
+                // exception thrown here is logged and false is still returned.
                 if (conf.emailRedir_.Trim().Length > 0)
                 {
-                    MailBee.SmtpMail.Smtp mailer2 = new MailBee.SmtpMail.Smtp();
-                    mailer2.DnsServers.Clear();
-                    mailer2.SmtpServers.Clear();
-                    mailer2.SmtpServers.Add(conf.smtpMonitoramento_, conf.userMonitoramento_, conf.passMonitoramento_, authMethodArray[1]);
-                    mailer2.SmtpServers[0].Timeout = Int32.MaxValue;
-                    mailer2.From.AsString = conf.addrMonitoramento_;
-                    mailer2.To.AsString = conf.addrErros_;
-                    mailer2.Subject = "Erro de envio da nota " + idNota;
-                    mailer2.BodyPlainText = "Destinatario: " + destinatario + "\nErro: " + ex.Message;
-                    mailer2.Send();
+                    try
+                    {
+                        MailBee.SmtpMail.Smtp mailer2 = new MailBee.SmtpMail.Smtp();
+                        mailer2.DnsServers.Clear();
+                        mailer2.SmtpServers.Clear();
+                        mailer2.SmtpServers.Add(conf.smtpMonitoramento_, conf.userMonitoramento_, conf.passMonitoramento_, authMethodArray[1]);
+                        mailer2.SmtpServers[0].Timeout = 480000; /* 8 minutos */
+                        mailer2.SmtpServers[0].Port = conf.portaSmtpMonitoramento_;
+                        mailer2.From.AsString = conf.addrMonitoramento_;
+                        mailer2.To.AsString = conf.addrErros_;
+                        mailer2.Subject = "Erro de envio da nota " + idNota;
+                        mailer2.BodyPlainText = "Destinatario: " + destinatario + "\nErro: " + ex.Message;
+                        mailer2.Send();
+                    }
+                    catch (Exception exAviso)
+                    {
+                        Logs.addLog("Email", "sendMailRemessaMailBeeOneLogin()", exAviso.Message, idNota + "\n" + destinatario);
+                    }
                 }
                 Logs.addLog("Email", "sendMailRemessaMailBeeOneLogin()", ex.Message, idNota + "\n" + destinatario);
                 return false;
@@ -523,16 +539,24 @@ namespace BraroLio
                 // invoice message is discarded.
                 if (conf.emailRedir_.Trim().Length > 0)
                 {
-                    mailer = new MailBee.SmtpMail.Smtp();
-                    mailer.DnsServers.Clear();
-                    mailer.SmtpServers.Clear();
-                    mailer.SmtpServers.Add(conf.smtpMonitoramento_, conf.userMonitoramento_, conf.passMonitoramento_, authMethodArray[1]);
-                    mailer.SmtpServers[0].Timeout = Int32.MaxValue;
-                    mailer.From.AsString = conf.addrMonitoramento_;
-                    mailer.To.AsString = conf.addrErros_;
-                    mailer.Subject = "Erro de envio da nota " + idNota;
-                    mailer.BodyPlainText = "Destinatario: " + destinatario + "\nErro: " + ex.Message;
-                    mailer.Send();
+                    try
+                    {
+                        mailer = new MailBee.SmtpMail.Smtp();
+                        mailer.DnsServers.Clear();
+                        mailer.SmtpServers.Clear();
+                        mailer.SmtpServers.Add(conf.smtpMonitoramento_, conf.userMonitoramento_, conf.passMonitoramento_, authMethodArray[1]);
+                        mailer.SmtpServers[0].Timeout = 480000; /* 8 minutos */
+                        mailer.SmtpServers[0].Port = conf.portaSmtpMonitoramento_;
+                        mailer.From.AsString = conf.addrMonitoramento_;
+                        mailer.To.AsString = conf.addrErros_;
+                        mailer.Subject = "Erro de envio da nota " + idNota;
+                        mailer.BodyPlainText = "Destinatario: " + destinatario + "\nErro: " + ex.Message;
+                        mailer.Send();
+                    }
+                    catch (Exception exAviso)
+                    {
+                        Logs.addLog("Email", "sendMailCCeMailBee()", exAviso.Message, idNota + "\n" + destinatario);
+                    }
                 }
                 Logs.addLog("Email", "sendMailCCeMailBee()", ex.Message, idNota + "\n" + destinatario);
                 return false;
