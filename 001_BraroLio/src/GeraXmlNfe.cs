@@ -156,7 +156,7 @@ namespace BraroLio
             v.InnerXml = xmlCancelamentoSigned;
 
             //eh o novo modelo de evento
-            if (v.FirstChild.Name.Equals("evento"))
+            if (v.DocumentElement.Name.Equals("evento"))
             {
                 #region "consultas xml"
 
