@@ -100,7 +100,6 @@ namespace BraroLio
                 step++;
                 signedXml.SigningKey = selectedCert.PrivateKey;
                 step++;
-                signedXml.SigningKey.KeySize = 1024;
                 step++;
                 /* Create a reference to be signed. NOTE: pega o Id da tag assinada para ser mapeada do 
                   * XML 
@@ -172,7 +171,6 @@ namespace BraroLio
                 step++;
                 signedXml.SigningKey = selectedCert.PrivateKey;
                 step++;
-                signedXml.SigningKey.KeySize = 1024;
                 step++;
                 /* Create a reference to be signed. NOTE: pega o Id da tag assinada para ser mapeada do 
                   * XML 
@@ -239,7 +237,6 @@ namespace BraroLio
                     throw new Exception("Certificado Inexistente");
                 step++;
                 signedXml.SigningKey = selectedCert.PrivateKey;
-                signedXml.SigningKey.KeySize = 1024;
                 /* Create a reference to be signed. NOTE: pega o Id da tag assinada para ser mapeada do 
                   * XML 
                   */
