@@ -348,10 +348,10 @@ namespace BraroLio
                     
                     case NFEAUTORIZACAO_310:
                         return "https://www.svc.fazenda.gov.br/NfeAutorizacao/NfeAutorizacao.asmx";
-                    // In production, NFERETAUTORIZACAO_310 returns the same address as
-                    // NFEAUTORIZACAO_310. The test branch uses a separate NfeRetAutorizacao path.
+                    // In production, NFERETAUTORIZACAO_310 uses a separate NfeRetAutorizacao path,
+                    // as the test branch does.
                     case NFERETAUTORIZACAO_310:
-                        return "https://www.svc.fazenda.gov.br/NfeAutorizacao/NfeAutorizacao.asmx";
+                        return "https://www.svc.fazenda.gov.br/NfeRetAutorizacao/NfeRetAutorizacao.asmx";
 
                     case NFEINUTILIZACAO_310:
                         return "AAAAAAAAAAAA";
