@@ -385,8 +385,8 @@ namespace BraroLio
                 }
                 #endregion
             }
-            // In the homologation switch below, types 1 to 11 return addresses on a different
-            // state's host, and types 12 to 16 return addresses on "hnfe.fazenda.mg.gov.br".
+            // In the homologation switch below, types 1 to 7 and 10 to 16 return addresses on
+            // "hnfe.fazenda.mg.gov.br".
             if (uf.ToUpper().Equals("MG"))//<!-- MINAS GERAIS -->
             {
                 #region MG
@@ -399,7 +399,7 @@ namespace BraroLio
                         case 2:
                             return "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeRetRecepcao2";
                         case 3:
-                            return "https://nfe.sefaz.go.gov.br/nfe/services/v2/NfeCancelamento2?wsdl";
+                            return "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeCancelamento2";
                         case 4:
                             return "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeInutilizacao2";
                         case 6:
@@ -437,27 +437,27 @@ namespace BraroLio
                     switch (tipo)
                     {
                         case 1:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeRecepcao2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeRecepcao2";
                         case 2:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeRetRecepcao2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeRetRecepcao2";
                         case 3:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeCancelamento2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeCancelamento2";
                         case 4:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeInutilizacao2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeInutilizacao2";
                         case 6:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeConsulta2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeConsulta2";
                         case 5:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeStatusServico2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeStatusServico2";
                         case 7:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/RecepcaoEvento?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/RecepcaoEvento";
                         case 8:
                             return "https://hom.nfe.fazenda.gov.br/NFeConsultaDest/NFeConsultaDest.asmx";
                         case 9:
                             return "https://hom.nfe.fazenda.gov.br/NfeDownloadNF/NfeDownloadNF.asmx";
                         case 10:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeAutorizacao?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeAutorizacao";
                         case 11:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeRetAutorizacao?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeRetAutorizacao";
                         case 12:
                             return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeInutilizacao2";
                         case 13:
