@@ -469,8 +469,8 @@ namespace BraroLio
             { // Minas Gerais
                 if (ambiente.Equals("1"))
                 { // produção
-                    // Cases 1, 2 and 4 to 16 return addresses on this state's host. Case 3 returns
-                    // an address on another state's host.
+                    // Cases 1 to 16 return addresses on this state's host, except 8 and 9, which
+                    // use the national host.
                     switch (tipo)
                     {
                         case 1:
@@ -480,7 +480,7 @@ namespace BraroLio
                             return "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeRetRecepcao2";
 
                         case 3:
-                            return "https://nfe.sefaz.go.gov.br/nfe/services/v2/NfeCancelamento2?wsdl";
+                            return "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeCancelamento2";
 
                         case 4:
                             return "https://nfe.fazenda.mg.gov.br/nfe2/services/NfeInutilizacao2";
@@ -538,30 +538,30 @@ namespace BraroLio
                 }
                 else
                 { // homologação
-                    // In this state's test branch, 1 to 11 return addresses on another state's
-                    // test host. Only 12 onward use this state's own test host.
+                    // In this state's test branch, addresses use this state's own test host,
+                    // except 8 and 9, which use the national test host.
                     switch (tipo)
                     {
                         case 1:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeRecepcao2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeRecepcao2";
 
                         case 2:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeRetRecepcao2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeRetRecepcao2";
 
                         case 3:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeCancelamento2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeCancelamento2";
 
                         case 4:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeInutilizacao2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeInutilizacao2";
 
                         case 6:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeConsulta2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeConsulta2";
 
                         case 5:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeStatusServico2?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeStatusServico2";
 
                         case 7:
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/RecepcaoEvento?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/RecepcaoEvento";
                         // Url Nfe Consulta Destinadas
                         case 8:
                             return "https://hom.nfe.fazenda.gov.br/NFeConsultaDest/NFeConsultaDest.asmx";
@@ -569,9 +569,9 @@ namespace BraroLio
                         case 9:
                             return "https://hom.nfe.fazenda.gov.br/NfeDownloadNF/NfeDownloadNF.asmx";
                         case 10: // Recepção da NFC-e sincrona
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeAutorizacao?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeAutorizacao";
                         case 11: // Retorno da Autorização da NFC-e
-                            return "https://homolog.sefaz.go.gov.br/nfe/services/v2/NfeRetAutorizacao?wsdl";
+                            return "https://hnfe.fazenda.mg.gov.br/nfe2/services/NfeRetAutorizacao";
                         case 12: // Inutilização de numeração da NFC-e
                             // From 12 on, the test addresses use this state's test host under the
                             // "nfe2" path.
