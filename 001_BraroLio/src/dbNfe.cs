@@ -1269,7 +1269,7 @@ namespace BraroLio
 					{
 						// The file is first written under a ".tmp" name and only then renamed. A
 						// reader polling the directory never sees a half-written NFe_FINAL file.
-						sw = new StreamWriter(cfg.dirOutputValneno_ + "\\NFe_FINAL_" + Idnota + ".xml.tmp", false, System.Text.Encoding.Default);
+						sw = new StreamWriter(cfg.dirOutputValneno_ + "\\NFe_FINAL_" + Idnota + ".xml.tmp", false, new System.Text.UTF8Encoding(false));
 						sw.WriteLine(xmlAssinado);
 						sw.Close();
 						
@@ -1294,7 +1294,7 @@ namespace BraroLio
 					// tmp-then-rename pattern is used.
 					if(cfg.usaRepositorioDeNotas_)
 					{
-						sw = new StreamWriter(cfg.dirRepositorioDeNotas_ + "\\NFe" + Idnota + "-procNfe.xml.tmp", false, System.Text.Encoding.Default);
+						sw = new StreamWriter(cfg.dirRepositorioDeNotas_ + "\\NFe" + Idnota + "-procNfe.xml.tmp", false, new System.Text.UTF8Encoding(false));
 						sw.WriteLine(xmlAssinado);
 						sw.Close();
 						
@@ -2877,7 +2877,7 @@ namespace BraroLio
 				// On failure, the XML being imported is saved next to the application under the
 				// note id, so the exact input can be inspected. Nothing is written to NFS_CAB_IMP
 				// past the point of failure, and the method returns null.
-				if(XMLDocument.InnerXml != null)
+				if(XMLDocument.DocumentElement != null)
 					XMLDocument.Save(cfg.dirApp_ + "\\" + idNota + ".importaXmlNfsToImpressao");
 				
 				Logs.addLog("importaXmlNfsToImpressao", "initThread()", erro.Message, idNota);
