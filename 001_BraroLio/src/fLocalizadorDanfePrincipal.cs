@@ -49,16 +49,22 @@ namespace BraroLio
 
             string x = Application.StartupPath;
 
-            // Without a protocol nothing is saved. Setting DialogResult on a form shown with
-            // ShowDialog closes it, so the caller sees Cancel.
+            // Without a protocol nothing is saved. DialogResult is kept at None so the dialog
+            // stays open for the user to pick one.
+            int porta;
             if (cmbProtocolo.SelectedIndex == -1)
             {
                 MessageBox.Show("Selecione o Protocolo do Banco");
-                this.DialogResult = DialogResult.Cancel;
+                this.DialogResult = DialogResult.None;
+            }
+            else if (!int.TryParse(ePorta.Text, out porta))
+            {
+                MessageBox.Show("Informe uma porta válida");
+                this.DialogResult = DialogResult.None;
             }
 
 
-            else if (registros.gravaConfs(eServidor.Text, eBanco.Text, eUsuario.Text, eSenha.Text, Convert.ToInt32(ePorta.Text), gridCertificados, chkInitPrint.Checked, chkSomentePdf.Checked, cmbProtocolo.Text))
+            else if (registros.gravaConfs(eServidor.Text, eBanco.Text, eUsuario.Text, eSenha.Text, porta, gridCertificados, chkInitPrint.Checked, chkSomentePdf.Checked, cmbProtocolo.Text))
             {
                 this.DialogResult = DialogResult.OK;
                 Close();
