@@ -83,7 +83,7 @@ public class novaAssinatura
                     int qtdeRef = doc.GetElementsByTagName(pUri).Count;
 
 
-                    if (qtdeRef != 0)
+                    if (qtdeRef == 0)
                     {
                         vResultado = 4;
                         vResultadoString = "A tag de assinatura " + pUri.Trim() + " não existe";
