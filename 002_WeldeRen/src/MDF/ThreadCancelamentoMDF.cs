@@ -110,7 +110,7 @@ namespace WeldeRen.MDF
                         "<tpEvento>110111</tpEvento>" +
                         "<nSeqEvento>01</nSeqEvento>" +
                         "<detEvento versaoEvento=\"" + versao + "\">" +
-                        "<evCancMDFe><descEvento>Cancelamento</descEvento><nProt>" + nProt + "</nProt><xJust>" + res.getXML()[0] + "</xJust></evCancMDFe></detEvento></infEvento></eventoMDFe>";
+                        "<evCancMDFe><descEvento>Cancelamento</descEvento><nProt>" + nProt + "</nProt><xJust>" + System.Security.SecurityElement.Escape(res.getXML()[0].ToString()) + "</xJust></evCancMDFe></detEvento></infEvento></eventoMDFe>";
 
                     doc.InnerXml = docXml;
                     // The signature covers infEvento, so any change to that element after this
