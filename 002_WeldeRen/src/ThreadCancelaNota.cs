@@ -48,7 +48,10 @@ namespace WeldeRen
                     String[] arquivos = Directory.GetFiles(confs.dirInput_, "*" + pedido);
                     foreach (String arquivo in arquivos)
                     {
+                        try
+                        {
                         filenames = arquivo;
+                        chave = "";
                         XmlDocument xmlDoc = new XmlDocument();
                         xmlDoc.Load(arquivo);
 
@@ -62,7 +65,7 @@ namespace WeldeRen
                         String[] servicename = { Path.GetFileName(arquivo) };
                         String filename = servicename[servicename.Length - 1];
                         // The file name must be at least 35 characters long, or Substring throws.
-                        // That exception ends the whole pass, and the file stays in place to be
+                        // That exception ends the work on this file, and the file stays in place to be
                         // retried later.
                         String cUF = filename.Substring(34, 1).Trim();
 
@@ -196,7 +199,7 @@ namespace WeldeRen
                         // and the request file is kept for a later pass.
                         fileXMLObj arqret = fileXMLObj.writeXmlFile(confs.dirInput_ + "\\" + fileRet + ".tmp", resn.OuterXml);
                         if (!arqret.ok_)
-                            return;
+                            break;
 
                         if (FileSystem.FileExists(confs.dirInput_ + "\\" + fileRet))
                             FileSystem.DeleteFile(confs.dirInput_ + "\\" + fileRet);
@@ -247,6 +250,14 @@ namespace WeldeRen
                         // The reply file is removed only after every update has succeeded; if one
                         // throws, the file stays in the folder.
                         File.Delete(confs.dirInput_ + "\\" + fileRet);
+                        }
+                        catch (Exception ex)
+                        {
+                            Logs.addLog("ThreadCancelaNota", "initThread()", ex.Message, confs, cert, filenames);
+
+                            if (confs.usaBancoIntegracao_)
+                                BancoIntegracao.UpdateRetornoBancoIntegracao(chave.Replace("#NFe", ""), "999", ex.Message, confs);
+                        }
                     }
                     Thread.Sleep(15000);
                 }
