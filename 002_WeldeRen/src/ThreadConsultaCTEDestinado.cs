@@ -109,7 +109,7 @@ namespace WeldeRen
                         // A failed write ends the whole pass, leaving the remaining request files
                         // for the next call.
                         if (!f.ok_)
-                            return;
+                            break;
 
                         if (FileIO.FileSystem.FileExists(c.dirInput_ + "\\" + nomeArqRetLote))
                             FileIO.FileSystem.DeleteFile(c.dirInput_ + "\\" + nomeArqRetLote);
