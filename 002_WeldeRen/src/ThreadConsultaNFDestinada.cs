@@ -95,10 +95,10 @@ namespace WeldeRen
                         String fileRet = cnpjOrCpf + resNf;
 
                         BraroLio.fileXMLObj arqret = BraroLio.fileXMLObj.writeXmlFile(confs.dirInput_ + "\\" + fileRet + ".tmp", resn.OuterXml);
-                        // A write failure ends the pass without the 15-second sleep, and
-                        // initThread starts a new pass at once; the request file is kept.
+                        // A write failure ends the pass, which still waits 15 seconds before
+                        // initThread starts a new one; the request file is kept.
                         if (!arqret.ok_)
-                            return;
+                            break;
 
                         if (FileSystem.FileExists(confs.dirInput_ + "\\" + fileRet))
                             FileSystem.DeleteFile(confs.dirInput_ + "\\" + fileRet);
