@@ -32,9 +32,10 @@ namespace WeldeRen
             //Dormir 1 segundo
             Thread.Sleep(1000);
 
+            Mysql conexao = null;
             try
             {
-                Mysql conexao = new Mysql(config.servidor_, config.portaBanco_, config.banco_, config.usuario_, config.senha_, config.protocoloBanco_);
+                conexao = new Mysql(config.servidor_, config.portaBanco_, config.banco_, config.usuario_, config.senha_, config.protocoloBanco_);
                 if (!conexao.Conectado)
                     return;
 
@@ -175,6 +176,10 @@ namespace WeldeRen
             catch (Exception ex)
             {
                 Logs.addLog("ThreadConsultaNFS", "initConsultaSituacaoLote()", ex.Message, "");
+                if (conexao != null)
+                {
+                    try { conexao.close(); } catch { }
+                }
                 return;
             }
         }
@@ -188,9 +193,10 @@ namespace WeldeRen
             //Dormir 1 segundo
             Thread.Sleep(1000);
 
+            Mysql conexao = null;
             try
             {
-                Mysql conexao = new Mysql(config.servidor_, config.portaBanco_, config.banco_, config.usuario_, config.senha_, config.protocoloBanco_);
+                conexao = new Mysql(config.servidor_, config.portaBanco_, config.banco_, config.usuario_, config.senha_, config.protocoloBanco_);
                 if (!conexao.Conectado)
                     return;
 
@@ -269,7 +275,8 @@ namespace WeldeRen
 
                         if (resultado != null)
                         {
-                            throw new Exception(resultado);
+                            Logs.addLog("ThreadConsultaNFS", "initConsultaLoteRpsEnvio()", resultado, "");
+                            continue;
                         }
 
                         //Envia para o WebService
@@ -304,8 +311,14 @@ namespace WeldeRen
                             dbNfe.updateStatusNFS(idNota, codErro, mensagemErro + " " + correcaoErro, config);
                             dbNfe.geraRetornoTxtNfs(idNota, protocolo, codErro, mensagemErro + " " + correcaoErro, null);
                         }
-                        catch
+                        catch (Exception exRetorno)
                         {
+                            // A reply that names an error code is not an authorisation.
+                            if (codErro.Length > 0)
+                            {
+                                Logs.addLog("ThreadConsultaNFS", "initConsultaLoteRpsEnvio()", exRetorno.Message, idNota);
+                                continue;
+                            }
                             dbNfe.updateStatusNFS(idNota, "100", "Autorizado o uso da NFS", config);
                             dbNfe.updateXMLImpressaoNfs(idNota, a, config);
 
@@ -326,6 +339,10 @@ namespace WeldeRen
             catch (Exception ex)
             {
                 Logs.addLog("ThreadConsultaNFS", "initConsultaLoteRpsEnvio()", ex.Message, "");
+                if (conexao != null)
+                {
+                    try { conexao.close(); } catch { }
+                }
                 return;
             }
         }
