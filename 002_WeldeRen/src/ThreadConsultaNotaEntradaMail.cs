@@ -17,6 +17,8 @@ namespace WeldeRen
     {
         public static string charSet = "";
 
+        private static bool envioFalhou = false;
+
         /// <summary>
         /// método que inicia la thread de consulta de notas no banco
         /// </summary>
@@ -65,6 +67,7 @@ namespace WeldeRen
                     foreach (MailMessage mail in msgsPop)
                     {
                         msg = mail;
+                        bool manterMensagem = false;
 
                         foreach (Attachment anexo in msg.Attachments)
                         {
@@ -117,14 +120,19 @@ namespace WeldeRen
                                                       "Data: " + msg.Date.ToShortDateString() + "\r\n" + "Assunto Original: " + msg.Subject + "\r\n" +
                                                       "Texto Original: " + msg.BodyPlainText + "\r\n" + "Erro: " + notaException.Message;
 
+                                        envioFalhou = false;
                                         redirMsgNotaEntrada(at, "Erro de Processamento de Nota de Entrada", c.emailErrosNotaEntrada_, msgCorpo);
+                                        if (envioFalhou)
+                                            manterMensagem = true;
                                     }
                                 }
                             }
                         }
                         // Each message is deleted after all of its attachments have been handled,
-                        // whether they succeeded or failed, so it is not processed again.
-                        pop.DeleteMessage(msg.IndexOnServer);
+                        // whether they succeeded or failed, so it is not processed again, unless an
+                        // error report could not be sent; then it stays for the next check.
+                        if (!manterMensagem)
+                            pop.DeleteMessage(msg.IndexOnServer);
                     }
                 }
                 pop.Disconnect();
@@ -225,6 +233,7 @@ namespace WeldeRen
             }
             catch (Exception)
             {
+                envioFalhou = true;
             }
         }
 
@@ -389,9 +398,8 @@ namespace WeldeRen
                 string motivoCancelamento = "";
                 string protocoloCancelamento = "";
                 // Handles both the event format (procEventoNFe/detEvento) and the older infCanc
-                // format. Only the first child of the document is checked, so a leading XML
-                // declaration sends this down the infCanc branch.
-                if (xmlNFe.FirstChild.Name.Equals("procEventoNFe"))
+                // format. Only the root element of the document is checked.
+                if (xmlNFe.DocumentElement.Name.Equals("procEventoNFe"))
                 {
                     no1 = xmlNFe.GetElementsByTagName("detEvento")[0];
                     for (int i = 0; i < no1.ChildNodes.Count; i++)
