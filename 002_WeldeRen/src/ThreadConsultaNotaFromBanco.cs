@@ -34,9 +34,10 @@ namespace WeldeRen
             XmlDocument xmlRetorno = new XmlDocument();
             string idNota = "";
             OdbcCommand cmd = null;
+            Mysql mysql = null;
             try
             {
-                Mysql mysql = new Mysql(c.servidor_, c.portaBanco_, c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
+                mysql = new Mysql(c.servidor_, c.portaBanco_, c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
                 // Without a connection it returns at once, skipping the final sleep, so the outer
                 // loop retries the connection immediately.
                 if (!mysql.Conectado)
@@ -105,14 +106,23 @@ namespace WeldeRen
                         }
                     }
                 }
-                // Runs only when no exception is thrown; otherwise the connection is not closed
-                // here.
+                // Runs only when no exception is thrown; otherwise the connection is closed in
+                // the catch below.
                 dadosNotas.Dispose();
                 mysql.close();
             }
             catch (Exception e)
             {
                 Logs.addLog("ThreadConsultaNotaFromBanco", "initThread()", e.Message, idNota);
+                if (mysql != null)
+                {
+                    try
+                    {
+                        mysql.close();
+                    }
+                    catch (Exception)
+                    {}
+                }
             }
             
             try
