@@ -100,6 +100,16 @@ namespace WeldeRen
             }
             catch (ThreadInterruptedException)
             { }  
+            catch (Exception ex)
+            {
+                Logs.addLog("ThreadContigencia", "initThread()", ex.Message, c, cer, arq + "\nurl " + url);
+                try
+                {
+                    Thread.Sleep(15000);
+                }
+                catch (ThreadInterruptedException)
+                { }
+            }
         }
     }
 }
