@@ -263,6 +263,19 @@ namespace WeldeRen
             {
                 return;
             }
+            catch (Exception e)
+            {
+                BraroLio.Logs.addLog("ThreadConvertTxtXml", "initThread()-ThreadConvertTxtXml", e.Message, c, null, currentFile);
+
+                try
+                {
+                    Thread.Sleep(15000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                    return;
+                }
+            }
         }
     }
 }
