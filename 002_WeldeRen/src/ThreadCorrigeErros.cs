@@ -81,6 +81,13 @@ namespace WeldeRen
             {
                 string erro = e.Message.Replace('\n', ' ');
                 Logs.addLog("ThreadCorrigeErros", "initThreadCorrigeErros()", erro);
+                try
+                {
+                    if (DV != null) DV.Dispose();
+                    if (comando != null) comando.Dispose();
+                    if (mysql != null) mysql.close();
+                }
+                catch (Exception) { }
                 Thread.Sleep(5000);
             }
         }
