@@ -31,10 +31,11 @@ namespace WeldeRen
             string cnpj = "";
             string chNFe = "";
             ConvertLayoutTxtToXml converte = new ConvertLayoutTxtToXml();
+            Mysql sql = null;
             try
             {
                 confs = Configs.getConfs();
-                Mysql sql = new Mysql(confs.servidor_, Convert.ToString(confs.portaBanco_), confs.banco_, confs.usuario_, confs.senha_, confs.protocoloBanco_);
+                sql = new Mysql(confs.servidor_, Convert.ToString(confs.portaBanco_), confs.banco_, confs.usuario_, confs.senha_, confs.protocoloBanco_);
                 // Rows leave this selection only when datadownload is set, which only
                 // updateSucessDownloadNFe does; an error updates dataerrodownload alone, so failed
                 // keys are retried on every pass.
@@ -44,6 +45,8 @@ namespace WeldeRen
                 {
                     for (int i = 0; i < datas.Count; i++)
                     {
+                        try
+                        {
                         cnpj = datas[i]["cnpj"].ToString();
                         chNFe = datas[i]["chnfe"].ToString();
                         // The certificate, environment and state come from the configuration of
@@ -134,24 +137,35 @@ namespace WeldeRen
                         {
                             ThreadDownloadNfeManifestada.updateErroDownloadNFe(chNFe, cStat, xMotivo, req, x.OuterXml);
                         }
+                        }
+                        catch (ThreadInterruptedException)
+                        {
+                            throw;
+                        }
+                        catch (Exception erLinha)
+                        {
+                            BraroLio.Logs.addLog("ThreadDownloadNfeManifestada", "initThread()", erLinha.Message, chNFe);
+                        }
                     }
                 }
 
                 datas.Dispose();
-                sql.close();               
+                sql.close(); sql = null;
                 // One pass per minute; the loop in initThread starts the next pass after this
                 // returns.
                 Thread.Sleep(60000);
             }
             catch (ThreadInterruptedException)
             {
+                if (sql != null) sql.close();
             }
             catch (Exception er)
             {
+                if (sql != null) sql.close();
                 // chNFe still holds the key being processed when the failure happened, so the log
                 // entry points at that invoice.
                 BraroLio.Logs.addLog("ThreadDownloadNfeManifestada", "initThread()", er.Message,  chNFe);
-                // Any exception abandons the rest of the batch; the short pause keeps the outer
+                // An exception outside the per-row handling abandons the rest of the batch; the short pause keeps the outer
                 // loop from spinning when the error repeats, and remaining rows wait for the next
                 // pass.
                 Thread.Sleep(5000);
