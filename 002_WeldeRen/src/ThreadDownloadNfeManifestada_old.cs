@@ -36,11 +36,12 @@ namespace WeldeRen
             Certificado cert = null;
             string chave = "";
             ConvertLayoutTxtToXml ccnfe = new ConvertLayoutTxtToXml();
+            Mysql banco = null;
             try
             {
                 c = Configs.getConfs();
 
-                Mysql banco = new Mysql(c.servidor_, System.Convert.ToString(c.portaBanco_), c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
+                banco = new Mysql(c.servidor_, System.Convert.ToString(c.portaBanco_), c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
                 // Rows leave this query only when datadownload is set, so failing keys are
                 // requested again on every pass.
                 string strSql = "select * from resnfe where csitconf <> 0 and datadownload is null";
@@ -50,6 +51,8 @@ namespace WeldeRen
                 {
                     for (int k = 0; k < dataview.Count; k++)
                     {
+                        try
+                        {
                         string cnpj = dataview[k]["cnpj"].ToString();
                         chave = dataview[k]["chnfe"].ToString();
                         cert = Configs.getConfigCNPJ(cnpj);
@@ -94,9 +97,9 @@ namespace WeldeRen
 
                         NfeDownloadNF.nfeCabecMsg cabecS = new NfeDownloadNF.nfeCabecMsg();
                         cabecS.cUF = Convert.ToString(WebAddr.getCodUf(cert.uf_));
-                        // The header version here is "3.10", while downloadNotasByIDNOTA sends
-                        // "1.00" for the same request.
-                        cabecS.versaoDados = "3.10";
+                        // The header version here is "1.00", as downloadNotasByIDNOTA sends
+                        // for the same request.
+                        cabecS.versaoDados = "1.00";
                         ws.nfeCabecMsgValue = cabecS;
 
                         retornoDownloadNFe = ws.nfeDownloadNF(xmldoc.DocumentElement.ParentNode);
@@ -130,6 +133,15 @@ namespace WeldeRen
                         {
                             ThreadDownloadNfeManifestada_desativada.updateErroDownloadNFe(chave, Convert.ToInt32(retorno.GetElementsByTagName("cStat")[0].InnerText), retorno.GetElementsByTagName("xMotivo")[0].InnerText, xmlDownloadNFe, retornoDownloadNFe.OuterXml);
                         }
+                        }
+                        catch (System.Threading.ThreadInterruptedException)
+                        {
+                            throw;
+                        }
+                        catch (Exception ex)
+                        {
+                            Logs.addLog("ThreadDownloadNfeManifestada", "initThread()", ex.Message, chave);
+                        }
                     }
 
                 }
@@ -144,9 +156,11 @@ namespace WeldeRen
             }
             catch (Exception ex)
             {
-                // One failing key aborts the rest of the pass; the next pass starts after five
+                // A failure outside a single key aborts the pass; the next pass starts after five
                 // seconds.
                 Logs.addLog("ThreadDownloadNfeManifestada", "initThread()", ex.Message, chave);
+                if (banco != null)
+                    banco.close();
                 Thread.Sleep(1000 * 5);
             }
         }
