@@ -550,6 +550,7 @@ namespace WeldeRen
                 Logs.addLog("ThreadEnviDPEC", "consultaDPEC", errMsg, cfg, cert, fname + "\nurl " + endpoint);
                 // This only clears the parameter copy. The caller's fname is not affected.
                 fname = null;
+                throw;
             }
         }
 
