@@ -47,7 +47,17 @@ namespace WeldeRen
             try
             {
                 //obtem os arquivos de controle na pasta de Input
-                string[] arqs = Directory.GetFiles(cfg.dirInput_, "*" + fileIn);
+                string[] arqs;
+                try
+                {
+                    arqs = Directory.GetFiles(cfg.dirInput_, "*" + fileIn);
+                }
+                catch (Exception ex)
+                {
+                    if (!(ex is IOException) && !(ex is UnauthorizedAccessException)) throw;
+                    Logs.addLog("ThreadEnviEPEC", "initThread()", ex.Message.Replace('\n', ' '), cfg, cert, cfg.dirInput_);
+                    arqs = new string[0];
+                }
 
                 foreach (string arq in arqs)
                 {
