@@ -15,8 +15,8 @@ namespace WeldeRen
     public class ThreadEnviNFe
     {
         /// <summary>
-        /// Runs until Sincronize.inExec() turns false; any exception from one pass is dropped so
-        /// the loop keeps polling.
+        /// Runs until Sincronize.inExec() turns false; any exception from one pass is logged and
+        /// the loop keeps polling after a pause.
         /// </summary>
         public static void initThread()
         {
@@ -26,9 +26,19 @@ namespace WeldeRen
                 {
                     initEnviNFe();
                 }
-                catch (Exception)
+                catch (System.Threading.ThreadInterruptedException)
                 {
-
+                }
+                catch (Exception ex)
+                {
+                    Logs.addLog("ThreadEnviNFe", "initThread()", ex.Message);
+                    try
+                    {
+                        System.Threading.Thread.Sleep(15000);
+                    }
+                    catch (System.Threading.ThreadInterruptedException)
+                    {
+                    }
                 }
             }
         }
