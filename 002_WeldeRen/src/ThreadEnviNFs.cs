@@ -115,6 +115,7 @@ namespace WeldeRen
                     eNFS.ClientCertificates.Add(certificado);
                     // -1 means no timeout, so a service that never answers blocks this thread.
                     eNFS.Timeout = -1;
+                    eNFS.Url = wsAddr;
 
                     var vS = new ValidadorSchemaXML();
                     string retV = null;
