@@ -176,6 +176,7 @@ namespace WeldeRen
                         string codError = "";
                         string msgError = "";
                         string corError = "";
+                        bool recebido = false;
 
                         // The ".bck" file can be deleted here because doc already holds its
                         // contents in memory.
@@ -188,6 +189,7 @@ namespace WeldeRen
                             nrlote = doc.GetElementsByTagName("NumeroLote")[0].InnerText;
                             datrec = doc.GetElementsByTagName("DataRecebimento")[0].InnerText;
                             protocolo = doc.GetElementsByTagName("Protocolo")[0].InnerText;
+                            recebido = true;
                             BraroLio.dbNfe.insertLogLotNfsEnviado(chaveNFS, xmlNota, nrlote, "103", "Lote Recebido com Sucesso",
                                 vconf, vCnpj, docXml.InnerXml, protocolo, vIm, doc.InnerXml);
 
@@ -203,6 +205,10 @@ namespace WeldeRen
                         }
                         catch
                         {
+                            // An accepted batch is not sent again: its input file is removed and
+                            // the error goes to the outer catch to be logged.
+                            if (recebido) { System.IO.File.Delete(i); throw; }
+
                             // If the error reply also lacks Codigo, Mensagem or Correcao, this
                             // throws to the outer catch, and the input file is not deleted.
                             codError = doc.GetElementsByTagName("Codigo")[0].InnerText;
