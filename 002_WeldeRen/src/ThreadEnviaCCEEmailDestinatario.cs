@@ -87,11 +87,20 @@ namespace WeldeRen
                      email = cons[i]["EMAIL"].ToString();
 
                      XmlDocument doc1 = new XmlDocument();
-                     doc1.InnerXml = xmlContigencia;
+                     string cnpj;
+                     try
+                     {
+                         doc1.InnerXml = xmlContigencia;
 
-                     // The CNPJ comes from the first child of "emit" in the signed note XML.
-                     XmlNode node = doc1.GetElementsByTagName("emit")[0];
-                     string cnpj = node.FirstChild.InnerText;
+                         // The CNPJ comes from the first child of "emit" in the signed note XML.
+                         XmlNode node = doc1.GetElementsByTagName("emit")[0];
+                         cnpj = node.FirstChild.InnerText;
+                     }
+                     catch (Exception erroXml)
+                     {
+                         BraroLio.Logs.addLog("ThreadEnviaCCEEmailDestinatario", "enviaCCeEmail()", erroXml.Message, idnota);
+                         continue;
+                     }
 
                      BraroLio.Certificado cert = BraroLio.Configs.getConfigCNPJ(cnpj);
 
@@ -124,11 +133,21 @@ namespace WeldeRen
 
                 Thread.Sleep(20000);
             }
+            catch (ThreadInterruptedException)
+            {
+            }
             catch (Exception erro)
             {
-                // Any exception ends the pass early with no sleep, and the outer loop starts again
-                // at once.
+                // Any exception ends the pass early, and the outer loop starts again after a
+                // pause.
                 BraroLio.Logs.addLog("ThreadEnviaCCEEmailDestinatario", "enviaCCeEmail()", erro.Message, idnota);
+                try
+                {
+                    Thread.Sleep(20000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
             }
             finally
             {
