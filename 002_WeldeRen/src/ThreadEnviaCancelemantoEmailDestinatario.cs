@@ -14,8 +14,7 @@ namespace WeldeRen
         public static void initThread()
         {
 
-            // Each call does one database pass and sleeps 20 seconds only when that pass succeeds;
-            // after an error it loops again at once.
+            // Each call does one database pass and sleeps 20 seconds, after an error as well.
             while (BraroLio.Sincronize.inExec())
                 enviaCancelamentos();
         }
@@ -64,6 +63,8 @@ namespace WeldeRen
 
                 for (int i = 0; i < cons.Count; i++)
                 {
+                     try
+                     {
 
                      idnota = cons[i]["IDNOTA"].ToString();
                      xmlnota = cons[i]["XMLNOTA"].ToString();
@@ -108,15 +109,30 @@ namespace WeldeRen
                          commandUp.Parameters.Add("@IDNOTA", System.Data.Odbc.OdbcType.VarChar).Value = idnota;
                          commandUp.ExecuteNonQuery();
                      }
+                     }
+                     catch (Exception erroLinha)
+                     {
+                         BraroLio.Logs.addLog("ThreadEnviaCancelemantoEmailDestinatario", "enviaCancelamentos()", erroLinha.Message, idnota);
+                     }
                                                     
                 }
 
                 Thread.Sleep(20000);
             }
+            catch (ThreadInterruptedException)
+            {
+            }
             catch (Exception erro)
             {
-                // One bad row aborts the rest of the pass and skips the 20 second sleep.
+                // An error outside a single row ends the pass; the 20 second wait still applies.
                 BraroLio.Logs.addLog("ThreadEnviaCancelemantoEmailDestinatario", "enviaCancelamentos()", erro.Message, idnota);
+                try
+                {
+                    Thread.Sleep(20000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
             }
             finally
             {
