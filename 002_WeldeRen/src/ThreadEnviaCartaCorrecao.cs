@@ -220,7 +220,7 @@ namespace WeldeRen
 
                         // If the reply cannot be written, the method returns and keeps the input
                         // file, so the letter is sent again later.
-                        if (!file1.ok_) return;
+                        if (!file1.ok_) { System.Threading.Thread.Sleep(5000); return; }
 
                         if (Microsoft.VisualBasic.FileIO.FileSystem.FileExists(vconf.dirInput_ + "\\" + vfiletmp))
                             Microsoft.VisualBasic.FileIO.FileSystem.DeleteFile(vconf.dirInput_ + "\\" + vfiletmp);
