@@ -73,11 +73,12 @@ namespace WeldeRen
 
                     destinatario = dv[i]["EMAIL"].ToString();
                     razaodest = dv[i]["RAZO_SOCIAL"].ToString();
-                    // DATA_EMAIL is set whatever sendNFSMailBee returns, so a failed send is never
-                    // retried; rows with a blank address stay pending forever.
+                    // DATA_EMAIL is set only when sendNFSMailBee succeeds, so a failed send is
+                    // retried on a later pass; rows with a blank address stay pending forever.
                     if (destinatario.Trim().Length > 0)
                     {
-                        sendNFSMailBee(xmlRetSalvo, razaodest, destinatario, idnota);
+                        if (!sendNFSMailBee(xmlRetSalvo, razaodest, destinatario, idnota))
+                            continue;
                         cmdupdateum.Parameters.Clear();
                         cmdupdateum.Parameters.Add("@DATA_EMAIL", OdbcType.DateTime).Value = DateTime.Now;
                         cmdupdateum.Parameters.Add("@IDNOTA", OdbcType.VarChar).Value = idnota;
