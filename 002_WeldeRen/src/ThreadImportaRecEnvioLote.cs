@@ -95,6 +95,16 @@ namespace WeldeRen
             catch (ThreadInterruptedException)
             {
             }
+            catch (Exception)
+            {
+                try
+                {
+                    Thread.Sleep(15000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
+            }
         }
 
         public static bool criaArquivoPedRec(String nrec, String fname, Certificado cert, String versaoNota)
