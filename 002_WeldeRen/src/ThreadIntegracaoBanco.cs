@@ -207,14 +207,16 @@ namespace WeldeRen
                     // same file.
                     cprocessado.ExecuteNonQuery();
                 }
-                // These releases run only when the loop finishes; any exception skips them and
-                // leaves the connection open.
+                // These releases run when the loop finishes; on an exception the catch below
+                // releases the command and the connection.
                 cprocessado.Dispose();
                 view.Dispose();
                 dbMy.close();
             }
             catch (Exception ex)
             {
+                if (cprocessado != null) cprocessado.Dispose();
+                if (dbMy != null) dbMy.close();
                 Logs.addLog("ThreadIntegracaoBanco", "initIntegracaoBancoNFe()", ex.Message, chv_nfe);
                 Thread.Sleep(5000);
             }
@@ -273,6 +275,11 @@ namespace WeldeRen
 
 
                     cert = Configs.getConfigCNPJ(num_cnpj);
+                    if (cert == null)
+                    {
+                        Logs.addLog("ThreadIntegracaoBanco", "initIntegracaoBancoCCe()", "Cnpj " + num_cnpj + " não configurado no ArtNFeConf!", chv_nfe);
+                        continue;
+                    }
                     // The parts are not zero-padded, so the length changes from one moment to the
                     // next; 5 Jan 2024 9:07:03.045 gives "2024159734 5" without the space.
                     senvEvento = Convert.ToString(data.Year) + Convert.ToString(data.Month) + Convert.ToString(data.Day)+Convert.ToString(data.Hour)+Convert.ToString(data.Minute)+Convert.ToString(data.Second)+Convert.ToString(data.Millisecond);
@@ -281,8 +288,6 @@ namespace WeldeRen
                     // The first two digits of the access key are taken as the issuing state code.
                     cOrgao = chv_nfe.Substring(0,2);
 
-                    // A CNPJ with no configuration leaves cert null, and this line throws, ending
-                    // the batch.
                     tpAmb = cert.ambiente_;
 
                     // Adds the UTC offset to the local time in "-03:00" style, signed also when
@@ -322,6 +327,8 @@ namespace WeldeRen
             }
             catch (Exception ex)
             {
+                if (cprocessado != null) cprocessado.Dispose();
+                if (dbMy != null) dbMy.close();
                 Logs.addLog("ThreadIntegracaoBanco", "initIntegracaoBancoCCe()", ex.Message, chv_nfe);
                 Thread.Sleep(5000);
             }
@@ -362,6 +369,7 @@ namespace WeldeRen
             }
             catch (Exception ex)
             {
+                if (dbMy != null) dbMy.close();
                 Logs.addLog("ThreadIntegracaoBanco", "initReimprimeNotaBancoIntegracao()", ex.Message, chv_nfe);
                 Thread.Sleep(5000);
             }
@@ -401,6 +409,7 @@ namespace WeldeRen
             }
             catch (Exception ex)
             {
+                if (dbMy != null) dbMy.close();
                 Logs.addLog("ThreadIntegracaoBanco", "initReimprimeCCeBancoIntegracao()", ex.Message, chv_nfe);
                 Thread.Sleep(5000);
             }
@@ -472,6 +481,7 @@ namespace WeldeRen
             }
             catch (Exception ex)
             {
+                if (dbMy != null) dbMy.close();
                 Logs.addLog("ThreadIntegracaoBanco", "initCancelamentoNotaBancoIntegracao()", ex.Message, chv_nfe);
                 Thread.Sleep(5000);
             }
@@ -520,6 +530,11 @@ namespace WeldeRen
                     // The text is cleaned a second time, already cleaned on the line above.
                     Justificativa = oCFeConvert.RemoveCaracteresInvalidos(Justificativa);
                     cert = Configs.getConfigCNPJ(num_cnpj);
+                    if (cert == null)
+                    {
+                        Logs.addLog("ThreadIntegracaoBanco", "initInutilizacaoNumeracaoBancoIntegracao()", "Cnpj " + num_cnpj + " não configurado no ArtNFeConf!", seq_inu);
+                        continue;
+                    }
 
                     // Builds the void Id from a fixed-width key: series padded to 3 digits and
                     // both numbers to 9, e.g. series 1, numbers 10 to 12 give
@@ -529,8 +544,8 @@ namespace WeldeRen
                            "<infInut Id=\"ID" + chv_inut + "\">\n" +
                             "<tpAmb>" + cert.ambiente_ + "</tpAmb>\n" +
                             "<xServ>INUTILIZAR</xServ>\n" +
-                            "<cUF>" + WebAddr.getCodUf(cert.uf_).ToString() + "</cUF>\n" +
-                            "<ano>" + now.Substring(2, 2) + "</ano>\n" +
+                            "<cUF>" + cUF + "</cUF>\n" +
+                            "<ano>" + ano + "</ano>\n" +
                             "<CNPJ>" + num_cnpj + "</CNPJ>\n" +
                             "<mod>" + cod_mod + "</mod>\n" +
                             "<serie>" + serie.ToString() + "</serie>\n" +
@@ -561,6 +576,7 @@ namespace WeldeRen
             }
             catch (Exception ex)
             {
+                if (dbMy != null) dbMy.close();
                 Logs.addLog("ThreadIntegracaoBanco", "initInutilizacaoNumeracaoBancoIntegracao()", ex.Message, chv_inut);
                 Thread.Sleep(5000);
             }
@@ -696,6 +712,8 @@ namespace WeldeRen
             }
             catch (Exception ex)
             {
+                if (dbMy != null) dbMy.close();
+                if (dbMyAntigo != null) dbMyAntigo.close();
                 Logs.addLog("ThreadIntegracaoBanco", "initIntegracaoBancoNFeAntigas()", ex.Message, chv_nfe);
                 Thread.Sleep(5000);
             }
