@@ -49,11 +49,13 @@ namespace WeldeRen
                 }
 
                 #region Processamento de Notas
+                Mysql mysql = null;
+                System.Data.Odbc.OdbcCommand vSelect = null;
                 try
                 {
-                    // A new connection is opened on every pass and closed only after the whole
-                    // loop ends. An exception skips mysql.close() and the disposals below.
-                    Mysql mysql = new Mysql(c.servidor_, c.portaBanco_, c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
+                    // A new connection is opened on every pass and closed in the finally block
+                    // below, whether the pass ends normally, early or with an exception.
+                    mysql = new Mysql(c.servidor_, c.portaBanco_, c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
 
                     // Only rows with cstat 100 and storage -1 are picked up. Once a row is marked
                     // storage = 1 it is never sent again, so each note is uploaded at most once
@@ -65,7 +67,7 @@ namespace WeldeRen
 
                     // The update is prepared once and reused for every row. Its single positional
                     // parameter is reset before each execution.
-                    System.Data.Odbc.OdbcCommand vSelect = mysql.getStatement("update notas set storage = 1 where idnota = ?");
+                    vSelect = mysql.getStatement("update notas set storage = 1 where idnota = ?");
                     DataView rs = mysql.RetornaDataSet(sql).Tables[0].DefaultView;
 
                     if (rs == null)
@@ -81,18 +83,31 @@ namespace WeldeRen
                         // The stored id carries a "#NFE" prefix in any case. Upper-casing first
                         // lets a single Replace strip it, leaving only the key.
                         idNota = rs[i]["idnota"].ToString().ToUpper().Replace("#NFE",""); //cria idNota
-                        SignedXML.InnerXml = rs[i]["xmlassinado"].ToString();
 
-                        // Any note missing infNFe, tpAmb, dhEmi or emit throws here. That aborts
-                        // the remaining rows of this pass, not just the current one.
-                        versao = SignedXML.GetElementsByTagName("infNFe")[0].Attributes["versao"].InnerText;
-                        tpAmb = SignedXML.GetElementsByTagName("tpAmb")[0].InnerText;
-                        dhEmi = SignedXML.GetElementsByTagName("dhEmi")[0].InnerText;
-                        System.Xml.XmlNode nodemit = SignedXML.GetElementsByTagName("emit")[0];
-                        // The CNPJ is taken as the first child of emit, so it depends on element
-                        // order in the signed XML.
-                        String sCNPJ = nodemit.FirstChild.InnerText;
-                        cnpj = sCNPJ;
+                        // An unreadable note, or one missing infNFe, tpAmb, dhEmi or emit, throws
+                        // here. The note is logged and skipped, and the remaining rows of this pass
+                        // still run.
+                        String sCNPJ;
+                        try
+                        {
+                            SignedXML.InnerXml = rs[i]["xmlassinado"].ToString();
+                            versao = SignedXML.GetElementsByTagName("infNFe")[0].Attributes["versao"].InnerText;
+                            tpAmb = SignedXML.GetElementsByTagName("tpAmb")[0].InnerText;
+                            dhEmi = SignedXML.GetElementsByTagName("dhEmi")[0].InnerText;
+                            System.Xml.XmlNode nodemit = SignedXML.GetElementsByTagName("emit")[0];
+                            // The CNPJ is taken as the first child of emit, so it depends on element
+                            // order in the signed XML.
+                            sCNPJ = nodemit.FirstChild.InnerText;
+                            cnpj = sCNPJ;
+                        }
+                        catch (Exception ex)
+                        {
+                            Logs.addLog("ThreadIntegracaoBancoBackupStorage",
+                                "initBackupStorage()",
+                                ex.Message.Replace('\n', ' '),
+                                c, null, "Chave Nota - " + idNota);
+                            continue;
+                        }
 
                         string parametroretorno = GeraXmlNfe.geraFormatoRemessa(rs[i]["xmlassinado"].ToString(), rs[i]["xmlprocret"].ToString());
 
@@ -166,9 +181,7 @@ namespace WeldeRen
                         }
                     }
 
-                    vSelect.Dispose();
                     rs.Dispose();
-                    mysql.close();
                 }
                 catch (Exception e)
                 {
@@ -179,6 +192,13 @@ namespace WeldeRen
                         c, null, "Chave Nota - " + idNota);
                     // Pauses after a failure so that a persistent error does not loop rapidly.
                     System.Threading.Thread.Sleep(5000);
+                }
+                finally
+                {
+                    if (vSelect != null)
+                        vSelect.Dispose();
+                    if (mysql != null)
+                        mysql.close();
                 }
                 #endregion
 
