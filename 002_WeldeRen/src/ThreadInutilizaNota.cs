@@ -49,7 +49,21 @@ namespace WeldeRen
             try
             {
                 //Identificar arquivo com as caracteristicas acima.	
-                String[] resArqInu = Directory.GetFiles(c.dirInput_, "*" + padrao);
+                String[] resArqInu;
+                try
+                {
+                    resArqInu = Directory.GetFiles(c.dirInput_, "*" + padrao);
+                }
+                catch (Exception ex)
+                {
+                    Logs.addLog("ThreadInutilizaNota",
+                                                "initThread()",
+                                                ex.Message,
+                                                c,
+                                                null,
+                                                null);
+                    resArqInu = new String[0];
+                }
                 foreach (String fileXML in resArqInu)
                 {
                     try
