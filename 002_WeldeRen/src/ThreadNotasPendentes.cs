@@ -40,6 +40,8 @@ namespace WeldeRen
 						return;
 					for (int intPont = 0; (intPont < dataView.Count); intPont++)
 					{
+						try
+						{
 						 idnota = dataView[intPont]["IDNOTA"].ToString();
 						 nrec = dataView[intPont]["NREC"].ToString();
 						 doc.InnerXml = dataView[intPont]["XMLNOTA"].ToString();
@@ -62,14 +64,23 @@ namespace WeldeRen
 		                    if (!(File.Exists(nomearqrec) && File.Exists(nomearqpedrec) && File.Exists(nomearqprorec)) || !File.Exists(nomearqnota))
 		                    	ThreadImportaRecEnvioLote.criaArquivoPedRec(nrec, nomearqpedrec, certificado, versao);
 						 }
+						}
+						catch (Exception exRow)
+						{
+							Logs.addLog("ThreadNotasPendentes", "initThread()", exRow.Message, idnota);
+						}
 					}
 					
 					dataView.Dispose();
-					mysql.close();
 				}
 				catch (Exception ex)
 				{
 					 Logs.addLog("ThreadNotasPendentes", "initThread()", ex.Message, idnota);
+				}
+				finally
+				{
+					if (mysql != null)
+						mysql.close();
 				}
 				
 				// This runs after a caught error as well, so failures repeat at most every 20
