@@ -24,9 +24,8 @@ namespace WeldeRen
 
         /// <summary>
         /// Returns the gzip payload decoded as UTF-8. The output buffer is sized at 100 bytes per
-        /// input character, so a 400-character Base64 string gives a 40,000-byte buffer. The whole
-        /// buffer is decoded, so the returned string always has the buffer's length, with zero
-        /// bytes after the real content.
+        /// input character, so a 400-character Base64 string gives a 40,000-byte buffer. Only the
+        /// bytes actually read are decoded, so no zero bytes follow the real content.
         /// </summary>
         public static string Descompacta(string compressedText)
         {
@@ -40,14 +39,17 @@ namespace WeldeRen
                 var buffer = new byte[compressedText.Length * 100];
 
                 memoryStream.Position = 0;
+                int total = 0;
                 using (var gZipStream = new GZipStream(memoryStream, CompressionMode.Decompress))
                 {
-                    // A single Read call fills at most buffer.Length bytes. Content beyond that is
+                    // The reads fill at most buffer.Length bytes. Content beyond that is
                     // not read.
-                    gZipStream.Read(buffer, 0, buffer.Length);
+                    int lidos;
+                    while (total < buffer.Length && (lidos = gZipStream.Read(buffer, total, buffer.Length - total)) > 0)
+                        total += lidos;
                 }
 
-                return  Encoding.UTF8.GetString(buffer);
+                return  Encoding.UTF8.GetString(buffer, 0, total);
             }
         }
 
@@ -132,11 +134,12 @@ namespace WeldeRen
                                         {
                                             // The 15 skips the literal `<infNFe Id="NFe` (7 + 1 +
                                             // 4 + 3 characters), and the next 44 characters are
-                                            // taken as the key. If the marker is absent, IndexOf
-                                            // returns -1 and the start becomes 14, so Substring
-                                            // reads from near the start of the text.
-                                            int iIni = xml.IndexOf("<infNFe Id=\"NFe") + 15;
-                                            string chNFe = xml.Substring(iIni, 44);
+                                            // taken as the key. If the marker is absent, the
+                                            // entry is skipped.
+                                            int iIni = xml.IndexOf("<infNFe Id=\"NFe");
+                                            if (iIni < 0)
+                                                continue;
+                                            string chNFe = xml.Substring(iIni + 15, 44);
                                             ThreadDownloadNfeManifestada_desativada.updateSucessDownloadNFe(chNFe, 140, "Download disponibilizado", doc.InnerXml, doc.InnerXml, doc.InnerXml);
 
                                             int csitconf = -1;                                            
@@ -472,6 +475,18 @@ namespace WeldeRen
             }
             catch (ThreadInterruptedException)
             {
+            }
+            catch (Exception eSeg)
+            {
+                string msg = eSeg.Message.Replace('\n', ' ');
+                Logs.addLog("ThreadProcessaNFDestinada", "initThread()", msg, "");
+                try
+                {
+                    Thread.Sleep(15000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
             }
         }
 
@@ -928,8 +943,8 @@ namespace WeldeRen
             }
         }
         /// <summary>
-        /// The existence check matches the issuer document against the cnpj column, while the
-        /// update filters on cpf_cnpj. Both filters also use chnfe and nseqevento, so each
+        /// The existence check and the update both match the issuer document against the
+        /// cpf_cnpj column. Both filters also use chnfe and nseqevento, so each
         /// correction sequence is one row.
         /// </summary>
         private static void insertResCCE(string cnpjDestinado, string cpf_cnpj, string nsu, string chnfe, string dhevento, string tpevento, string nseqevento, 
@@ -941,7 +956,7 @@ namespace WeldeRen
                 Mysql conn = new Mysql(cfg.servidor_, cfg.portaBanco_, cfg.banco_, cfg.usuario_, cfg.senha_, cfg.protocoloBanco_);
                 OdbcCommand cmd = null;
 
-                sqlexp = "SELECT CHNFE FROM RESCCE WHERE cnpj = ? and CHNFE = ? and nseqevento = ?";
+                sqlexp = "SELECT CHNFE FROM RESCCE WHERE cpf_cnpj = ? and CHNFE = ? and nseqevento = ?";
                 DataView dv = retornaDataView(conn, sqlexp, cpf_cnpj, chnfe, nseqevento);
                 if (dv.Count == 0)
                 {
@@ -1086,8 +1101,8 @@ namespace WeldeRen
         }
 
         /// <summary>
-        /// Existence is checked by chnfe only, while the update also filters on tpEvento and
-        /// nseqevento. A second event type for the same key therefore updates no row.
+        /// Existence is checked by chnfe, tpEvento and nseqevento, the same filter the update
+        /// uses. A second event type for the same key therefore gets its own row.
         /// </summary>
         private static void insertResManifesto(string chnfe, string nsu, string cnpjDestinado, string dhevento, string tpEvento, string nseqevento, string verevento, string descevento,
             string xmlManifesto, string cpf_cnpj, Configs cfg)
@@ -1098,8 +1113,8 @@ namespace WeldeRen
                 Mysql conn = new Mysql(cfg.servidor_, cfg.portaBanco_, cfg.banco_, cfg.usuario_, cfg.senha_, cfg.protocoloBanco_);
                 OdbcCommand cmd = null;
 
-                sqlexp = "SELECT CHNFE FROM RESMANIFESTO WHERE CHNFE = ?";
-                DataView dv = retornaDataView(conn, sqlexp, chnfe);
+                sqlexp = "SELECT CHNFE FROM RESMANIFESTO WHERE CHNFE = ? AND TPEVENTO = ? AND NSEQEVENTO = ?";
+                DataView dv = retornaDataView(conn, sqlexp, chnfe, tpEvento, nseqevento);
                 if (dv.Count == 0)
                 {
 
