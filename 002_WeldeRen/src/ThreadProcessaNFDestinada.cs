@@ -45,19 +45,21 @@ namespace WeldeRen
             {
                 ms.Write(gzBuffer, 0, gzBuffer.Length);
 
-                // The output buffer is sized at 100 times the length of the base64 text, and a
-                // single Read fills it. Decompressed text is capped at that size.
+                // The output buffer is sized at 100 times the length of the base64 text, and
+                // Read is repeated until the stream ends. Decompressed text is capped at that size.
                 var buffer = new byte[compressedText.Length * 100];
+                int total = 0;
+                int lidos;
 
                 ms.Position = 0;
                 using (var zip = new GZipStream(ms, CompressionMode.Decompress))
                 {
-                    zip.Read(buffer, 0, buffer.Length);
+                    while (total < buffer.Length && (lidos = zip.Read(buffer, total, buffer.Length - total)) > 0)
+                        total += lidos;
                 }
 
-                // The whole buffer is decoded, so any unused bytes after the data come out as '\0'
-                // characters; callers Trim before parsing.
-                return Encoding.UTF8.GetString(buffer);
+                // Only the bytes actually read are decoded.
+                return Encoding.UTF8.GetString(buffer, 0, total);
             }
         }
 
@@ -128,8 +130,7 @@ namespace WeldeRen
                                 descompactado = Descompacta(n.InnerText);
                                 try
                                 {
-                                    // The text is trimmed so any trailing '\0' characters from
-                                    // Descompacta do not stop the XML from parsing.
+                                    // The text is trimmed before parsing.
                                     xmlRetorno.InnerXml = descompactado.Trim();
                                 }
                                 catch (Exception excDes)
@@ -815,11 +816,10 @@ namespace WeldeRen
                 Mysql bdOrigem = new Mysql(cfg.servidor_, cfg.portaBanco_, cfg.banco_, cfg.usuario_, cfg.senha_, cfg.protocoloBanco_);
                 OdbcCommand comandoOrigem = null;
 
-                // The existence check uses only chnfe, while the update below also filters on
-                // tpEvento and nseqevento. When those differ from the stored row, the update
-                // matches nothing and no insert happens.
-                comandoMysql = "SELECT CHNFE FROM RESMANIFESTO WHERE CHNFE = ?";
-                DataView dataViewOrigem = consultaComParametros(bdOrigem, comandoMysql, chnfe);
+                // The existence check uses the same keys as the update below: chnfe, tpEvento
+                // and nseqevento.
+                comandoMysql = "SELECT CHNFE FROM RESMANIFESTO WHERE CHNFE = ? AND TPEVENTO = ? AND NSEQEVENTO = ?";
+                DataView dataViewOrigem = consultaComParametros(bdOrigem, comandoMysql, chnfe, tpEvento, nseqevento);
 
                 if (dataViewOrigem.Count == 0)
                 {
@@ -1156,10 +1156,9 @@ namespace WeldeRen
                 Mysql bdOrigem = new Mysql(cfg.servidor_, cfg.portaBanco_, cfg.banco_, cfg.usuario_, cfg.senha_, cfg.protocoloBanco_);
                 OdbcCommand comandoOrigem = null;
 
-                comandoMysql = "SELECT CHNFE FROM RESCCE WHERE cnpj = ? and CHNFE = ? and nseqevento = ?";
-                // The check filters the cnpj column by the issuer, while the insert stores the
-                // company in cnpj and the issuer in cpf_cnpj, and the update below filters on
-                // cpf_cnpj.
+                comandoMysql = "SELECT CHNFE FROM RESCCE WHERE cpf_cnpj = ? and CHNFE = ? and nseqevento = ?";
+                // The check filters the issuer's cpf_cnpj column, as the update below does; the
+                // insert stores the company in cnpj and the issuer in cpf_cnpj.
                 DataView dataViewOrigem = consultaComParametros(bdOrigem, comandoMysql, cpf_cnpj, chnfe, nseqevento);
 
                 if (dataViewOrigem.Count == 0)
