@@ -26,11 +26,12 @@ namespace WeldeRen
         {
             Configs c = null;
             string strSql = "";
+            Mysql banco = null;
             try
             {
                 c = Configs.getConfs();
 
-                Mysql banco = new Mysql(c.servidor_, System.Convert.ToString(c.portaBanco_), c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
+                banco = new Mysql(c.servidor_, System.Convert.ToString(c.portaBanco_), c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
 
                 foreach (Certificado cer in c.certs)
                 {
@@ -85,7 +86,8 @@ namespace WeldeRen
             }
             finally
             {
-
+                if (banco != null)
+                    banco.close();
             }
         }
         #endregion
