@@ -149,6 +149,7 @@ namespace JalsaTo
                 lstMDF.Items.Clear();
                 for (int i = 0; i < tb.Count; i++)
                 {
+                    vPlacaVeiculo = "";
                     XmlList lstMDFe = dbMDFE.getXmlMDF(tb[i]["id"].ToString());
                     if (lstMDFe.isOK())
                     {
@@ -169,9 +170,9 @@ namespace JalsaTo
                     ListViewItem items = lstMDF.Items.Add(tb[i]["id"].ToString());
                     items.SubItems.Add(tb[i]["cnpj"].ToString().ToUpper());
                     items.SubItems.Add(tb[i]["data_envio"].ToString().ToUpper());
-                    // Example: "ABC1234" is shown as "ABC-1234". A plate shorter than three
-                    // characters throws, and the catch below reports it.
-                    items.SubItems.Add( vPlacaVeiculo.Insert(3, "-"));
+                    // Example: "ABC1234" is shown as "ABC-1234". A plate of one or two
+                    // characters throws, and the catch below reports it. No plate shows empty.
+                    items.SubItems.Add( vPlacaVeiculo.Length > 0 ? vPlacaVeiculo.Insert(3, "-") : "");
                     items.SubItems.Add(tb[i]["cstat"].ToString().ToUpper());
                     items.SubItems.Add(tb[i]["xmotivo"].ToString().ToUpper());
                     items.SubItems.Add(tb[i]["errogenerico"].ToString().ToUpper());
