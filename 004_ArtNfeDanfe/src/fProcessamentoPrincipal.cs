@@ -67,6 +67,7 @@ namespace ArtNfeDanfe {
         private void btnInit_Click(object sender, EventArgs e)
         {
             thImprimeDanfes = new Thread(new ThreadStart(initThreadDanfes));
+            thImprimeDanfes.IsBackground = true;
             thImprimeDanfes.Start();
             habilitaControles(false);
         }
@@ -180,6 +181,7 @@ namespace ArtNfeDanfe {
             if (conf.cnpjs_.Length == 0)
                 return;
 
+            Mysql bancoAtual = null;
             try
             {
                 foreach (regCNPJ cnpj in conf.cnpjs_)
@@ -187,6 +189,7 @@ namespace ArtNfeDanfe {
                     #region Impressão de danfes normais
 
                     Mysql banco = new Mysql(conf.servidor_, Convert.ToString(conf.porta_), conf.banco_, conf.usuario_, conf.senha_, conf.protocoloBanco_);
+                    bancoAtual = banco;
 
                     if (!banco.Conectado)
                     {
@@ -225,6 +228,8 @@ namespace ArtNfeDanfe {
 
                         for (int i = 0; i < notas.Count; i++)
                         {
+                            try
+                            {
                             string codnota = notas[i]["IDNOTA"].ToString();
                             string xmlNota = notas[i]["XMLNOTA"].ToString();
                             string xmlAssinado = notas[i]["XMLASSINADO"].ToString();
@@ -427,7 +432,7 @@ namespace ArtNfeDanfe {
                                                         {
                                                             // Each dup is read by child position: 0 and 2 as
                                                             // text, 1 parsed as a date. A reordered or missing
-                                                            // child throws and ends the pass.
+                                                            // child throws and skips this note.
                                                             ralsalia_duplicatas += nodedup.ChildNodes[0].InnerText + " " + Convert.ToDateTime(nodedup.ChildNodes[1].InnerText).ToShortDateString() + " " + nodedup.ChildNodes[2].InnerText + " ; ";
                                                         }
                                                     }
@@ -539,7 +544,11 @@ namespace ArtNfeDanfe {
                                 comando.Parameters.Add("@IDNOTA", OdbcType.VarChar).Value = codnota;
                                 comando.ExecuteNonQuery();
 
-
+                            }
+                            catch (Exception ex)
+                            {
+                                Logs.addLog("ArtNfeDanfe", "ImprimeDanfes()", ex.Message, notas[i]["IDNOTA"].ToString());
+                            }
                         }
 
                         //notas ativas
@@ -562,6 +571,7 @@ namespace ArtNfeDanfe {
                 foreach (regCNPJ cnpj in conf.cnpjs_)
                 {
                     Mysql banco = new Mysql(conf.servidor_, Convert.ToString(conf.porta_), conf.banco_, conf.usuario_, conf.senha_, conf.protocoloBanco_);
+                    bancoAtual = banco;
                     if (!banco.Conectado)
                         return;
 
@@ -592,6 +602,8 @@ namespace ArtNfeDanfe {
                     {
                         for (int i = 0; i < ccs.Count; i++)
                         {
+                            try
+                            {
                             string idevento = ccs[i]["IDEVENTO"].ToString();
                             string idnota = ccs[i]["IDNOTA"].ToString();
                             string xml_nota_assinado = ccs[i]["XMLASSINADONOTA"].ToString();
@@ -637,7 +649,11 @@ namespace ArtNfeDanfe {
                             comando.Parameters.Add("@DATA_IMPRESSAO", OdbcType.DateTime).Value = DateTime.Now;
                             comando.Parameters.Add("@IDEVENTO", OdbcType.VarChar).Value = idevento;
                             comando.ExecuteNonQuery();
-
+                            }
+                            catch (Exception ex)
+                            {
+                                Logs.addLog("ArtNfeDanfe", "ImprimeDanfes()", ex.Message, ccs[i]["IDNOTA"].ToString());
+                            }
                         }
 
                     }
@@ -659,6 +675,7 @@ namespace ArtNfeDanfe {
                 foreach (regCNPJ cnpj in conf.cnpjs_)
                 {
                     Mysql banco = new Mysql(conf.servidor_, Convert.ToString(conf.porta_), conf.banco_, conf.usuario_, conf.senha_, conf.protocoloBanco_);
+                    bancoAtual = banco;
                     if (!banco.Conectado)
                         return;
 
@@ -682,9 +699,10 @@ namespace ArtNfeDanfe {
                     {
                         for (int i = 0; i < notas.Count; i++)
                         {
+                            try
+                            {
                             string idnota = notas[i]["IDNOTA"].ToString();
-                            // A non-numeric RPS, series or type throws here and ends the pass
-                            // through the catch.
+                            // A non-numeric RPS, series or type throws here and skips this note.
                             int numrps = Convert.ToInt32(notas[i]["NUMERO_RPS"].ToString());
                             int serie = Convert.ToInt32(notas[i]["SERIE"].ToString());
                             int tipo = Convert.ToInt32(notas[i]["TIPO"].ToString());
@@ -703,6 +721,11 @@ namespace ArtNfeDanfe {
                             comando.Parameters.Add("@DATA_IMPRESSAO", OdbcType.DateTime).Value = DateTime.Now;
                             comando.Parameters.Add("@IDNOTA", OdbcType.VarChar).Value = idnota;
                             comando.ExecuteNonQuery();
+                            }
+                            catch (Exception ex)
+                            {
+                                Logs.addLog("ArtNfeDanfe", "ImprimeDanfes()", ex.Message, notas[i]["IDNOTA"].ToString());
+                            }
                         }
 
                     }
@@ -719,10 +742,12 @@ namespace ArtNfeDanfe {
             }
             catch (Exception ex)
             {
-                // Any exception ends the whole pass, skipping the rest of the rows, CNPJs and
-                // sections, and the log names the last item started. Unmarked rows keep
+                // Any exception outside a note row ends the whole pass, skipping the rest of the
+                // rows, CNPJs and sections, and the log names the last item started. Unmarked rows keep
                 // DATA_IMPRESSAO null, so the next pass selects them again.
                 Logs.addLog("ArtNfeDanfe", "ImprimeDanfes()", ex.Message, notaImpressa);
+                if (bancoAtual != null)
+                    bancoAtual.close();
             }
 
         }
