@@ -201,10 +201,9 @@ namespace BraroLio
             if (dados[11].Trim().Length > 0)
             {
                 newChild = xdoc.CreateElement("fone");
-                // Parsing as Int64 drops leading zeros, so "011 3333" cannot pass, but "0113333"
-                // is written as "113333". Parentheses, dashes or spaces inside the number throw
-                // FormatException.
-                newChild.InnerText = Convert.ToString(Convert.ToInt64(dados[11].Trim()));
+                // The separators "(", ")", "-" and spaces are removed, and the value is kept as
+                // text, so leading zeros stay.
+                newChild.InnerText = dados[11].Trim().Replace("(", "").Replace(")", "").Replace("-", "").Replace(" ", "");
                 node.AppendChild(newChild);
             }
             return node;
