@@ -98,8 +98,8 @@ namespace BraroLio
                         if (dirNot.Length > 0)
                         {
                             // The file is named "<key>-procNFe.xml" and overwritten each time,
-                            // using the system ANSI encoding.
-                            using (StreamWriter sw = new StreamWriter(dirNot + "\\" + idnota + "-procNFe.xml", false, Encoding.Default))
+                            // in the UTF-8 its declaration names.
+                            using (StreamWriter sw = new StreamWriter(dirNot + "\\" + idnota + "-procNFe.xml", false, new UTF8Encoding(false)))
                             {
                                 sw.Write(xml);
                                 sw.Close();
