@@ -102,7 +102,7 @@ namespace WeldeRen
                                 "<detEvento versao=\"1.00\">\n" +
                                 "<descEvento>Cancelamento</descEvento>\n" +
                                 "<nProt>" + protocolo + "</nProt>\n" +
-                                "<xJust>" + motivo + "</xJust>\n" +
+                                "<xJust>" + System.Security.SecurityElement.Escape(motivo) + "</xJust>\n" +
                                 "</detEvento>\n" +
                                 "</infEvento>\n" +
                                 "</evento>\n";

@@ -126,7 +126,7 @@ namespace WeldeRen
                                         + "<descEvento>" + descEvento + "</descEvento>\n";
                         // Only the "not performed" event (210240) carries a justification.
                         if(tpEvento.Equals("210240"))
-                            xml = xml + "<xJust>" + justificativa + "</xJust>\n";
+                            xml = xml + "<xJust>" + System.Security.SecurityElement.Escape(justificativa) + "</xJust>\n";
                         xml += "</detEvento>\n</infEvento>\n</evento>\n";
 
                         string _URI = "#" + Id;
