@@ -47,7 +47,18 @@ namespace WeldeRen
 
             // Keeps an empty directory from being polled in a tight loop.
             Thread.Sleep(1000);
-            string[] arqs = Directory.GetFiles(c.dirInput_, "*" + sufix);
+            string[] arqs;
+            try
+            {
+                arqs = Directory.GetFiles(c.dirInput_, "*" + sufix);
+            }
+            catch (Exception ex)
+            {
+                // A failing listing, as with a missing input folder, is logged and the pass ends
+                // instead of the thread.
+                Logs.addLog("ThreadCancelaNFS", "initCancelaNFS()", ex.Message);
+                arqs = new string[0];
+            }
             foreach (string arquivo in arqs)
             {
                 try

@@ -125,6 +125,19 @@ namespace WeldeRen
             catch (ThreadInterruptedException)
             {
             }
+            catch (Exception ex)
+            {
+                // A failing directory listing, as with a missing input folder, is logged and the
+                // pass waits as usual instead of ending the thread.
+                BraroLio.Logs.addLog("ThreadConsultaNFDestinada", "initNFDestinada()", ex.Message);
+                try
+                {
+                    Thread.Sleep(15000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
+            }
         }
     }
 }

@@ -18,8 +18,8 @@ namespace WeldeRen
     {
         public static void initThread()
         {
-            // Neither method is wrapped in a catch here. An exception outside their per-file try,
-            // such as a failing directory listing, ends this thread.
+            // Neither method is wrapped in a catch here. An exception outside their per-file try
+            // ends this thread; a failing directory listing is caught where it is read.
             while (Sincronize.inExec())
             {
                 initEnviNFS_GYN();
@@ -46,7 +46,18 @@ namespace WeldeRen
             // The 1 second pause, which also runs when the folder is empty, keeps the loop from
             // spinning.
             System.Threading.Thread.Sleep(1000);
-            string[] arqsTemp = Directory.GetFiles(c.dirInput_, "*" + sufixXmlEntr);
+            string[] arqsTemp;
+            try
+            {
+                arqsTemp = Directory.GetFiles(c.dirInput_, "*" + sufixXmlEntr);
+            }
+            catch (Exception exDir)
+            {
+                // A failing listing, as with a missing input folder, is logged and the pass ends
+                // instead of the thread.
+                Logs.addLog("ThreadEnviNFs", "initThread()", exDir.Message);
+                arqsTemp = new string[0];
+            }
             foreach (string r in arqsTemp)
             {
                 try
@@ -213,7 +224,18 @@ namespace WeldeRen
             string wsAddr = "Não definida";
 
             System.Threading.Thread.Sleep(1000);
-            string[] arqsTemp = Directory.GetFiles(c.dirInput_, "*" + sufixXmlEntr);
+            string[] arqsTemp;
+            try
+            {
+                arqsTemp = Directory.GetFiles(c.dirInput_, "*" + sufixXmlEntr);
+            }
+            catch (Exception exDir)
+            {
+                // A failing listing, as with a missing input folder, is logged and the pass ends
+                // instead of the thread.
+                Logs.addLog("ThreadEnviNFs", "initThread()", exDir.Message);
+                arqsTemp = new string[0];
+            }
             foreach (string r in arqsTemp)
             {
                 try

@@ -199,6 +199,19 @@ namespace WeldeRen
             {
                 /* Nothing */
             }
+            catch (Exception ex)
+            {
+                // A failing directory listing, as with a missing input folder, is logged and the
+                // pass waits as usual instead of ending the thread.
+                BraroLio.Logs.addLog("ThreadLoteProcessado", "initLoteProcessado()", ex.Message);
+                try
+                {
+                    Thread.Sleep(15000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
+            }
         }
     }
 }

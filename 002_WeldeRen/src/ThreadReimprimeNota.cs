@@ -61,6 +61,19 @@ namespace WeldeRen
             catch (ThreadInterruptedException)
             {
             }
+            catch (Exception ex)
+            {
+                // A failing directory listing, as with a missing input folder, is logged and the
+                // pass waits as usual instead of ending the thread.
+                BraroLio.Logs.addLog("ThreadReimprimeNota", "initReimprimeNota()", ex.Message);
+                try
+                {
+                    Thread.Sleep(15000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
+            }
         }
     }
 }
