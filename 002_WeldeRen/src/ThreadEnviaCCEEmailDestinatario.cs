@@ -119,7 +119,9 @@ namespace WeldeRen
                      // the letter is never stamped and is selected again on every pass.
                      if (email.Trim().Length > 0 || cert.enviaTodasNotas_)
                      {
-                         BraroLio.Email.sendMailCCeMailBee(strXmlFormatoRemessa, email, idnota, idevento, xmlcce, cert);
+                         // A failed send is left unstamped and tried again on a later pass.
+                         if (!BraroLio.Email.sendMailCCeMailBee(strXmlFormatoRemessa, email, idnota, idevento, xmlcce, cert))
+                             continue;
 
                          commandUp.Parameters.Clear();
 

@@ -99,7 +99,9 @@ namespace WeldeRen
                      // selected again on every pass.
                      if (email.Trim().Length > 0 || cert.enviaTodasNotas_)
                      {
-                         ThreadConsultaNotaEntradaMail.sendMailCancelamento(xmlnota, strXmlCancelamento, email, idnotaSemcaracteresEspeciais, danfe, cert);
+                         // A failed send is left unstamped and tried again on a later pass.
+                         if (!ThreadConsultaNotaEntradaMail.sendMailCancelamento(xmlnota, strXmlCancelamento, email, idnotaSemcaracteresEspeciais, danfe, cert))
+                             continue;
 
                          // The parameters are cleared because the same prepared command is reused
                          // for every row.
