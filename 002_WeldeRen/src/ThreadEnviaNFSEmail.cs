@@ -22,8 +22,8 @@ namespace WeldeRen
                                                                          };
 
         /// <summary>
-        /// No wait between passes here; enviaNFSEmail sleeps 20 seconds only after a pass that
-        /// reaches the end.
+        /// No wait between passes here; enviaNFSEmail sleeps 20 seconds after each pass, one that
+        /// fails as well.
         /// </summary>
         public static void initThread()
         {
@@ -87,9 +87,19 @@ namespace WeldeRen
                 }
                 Thread.Sleep(20000);
             }
+            catch (ThreadInterruptedException)
+            {
+            }
             catch (Exception ee)
             {
                 BraroLio.Logs.addLog("ThreadEnviaNFSEmail", "enviaNFSEmail()", ee.Message, idnota);
+                try
+                {
+                    Thread.Sleep(20000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
             }
             finally
             {

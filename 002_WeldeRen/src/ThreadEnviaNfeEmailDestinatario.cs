@@ -108,12 +108,21 @@ namespace WeldeRen
                      }
 
                      XmlDocument doc1 = new XmlDocument();
-                     // The CNPJ is read from the delivery format, that is the note together with
-                     // its protocol, through the first child of "emit".
-                     doc1.InnerXml = BraroLio.GeraXmlNfe.geraFormatoRemessa(xmlContigencia, xmlProcRet);
+                     string cnpj;
+                     try
+                     {
+                         // The CNPJ is read from the delivery format, that is the note together with
+                         // its protocol, through the first child of "emit".
+                         doc1.InnerXml = BraroLio.GeraXmlNfe.geraFormatoRemessa(xmlContigencia, xmlProcRet);
 
-                     XmlNode node = doc1.GetElementsByTagName("emit")[0];
-                     string cnpj = node.FirstChild.InnerText;
+                         XmlNode node = doc1.GetElementsByTagName("emit")[0];
+                         cnpj = node.FirstChild.InnerText;
+                     }
+                     catch (Exception erroXml)
+                     {
+                         BraroLio.Logs.addLog("ThreadEnviaNfeEmailDestinatario", "enviaNotas()", erroXml.Message, idnota);
+                         continue;
+                     }
 
                      BraroLio.Certificado cert = BraroLio.Configs.getConfigCNPJ(cnpj);
 
@@ -165,9 +174,20 @@ namespace WeldeRen
 
                 Thread.Sleep(20000);
             }
+            catch (ThreadInterruptedException)
+            {
+            }
             catch (Exception erro)
             {
+                // An error ends the pass; the loop starts again after a pause.
                 BraroLio.Logs.addLog("ThreadEnviaNfeEmailDestinatario", "enviaNotas()", erro.Message, idnota);
+                try
+                {
+                    Thread.Sleep(20000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
             }
             finally
             {
@@ -251,10 +271,19 @@ namespace WeldeRen
                     }
 
                     XmlDocument doc1 = new XmlDocument();
-                    doc1.InnerXml = BraroLio.GeraXmlNfe.geraFormatoRemessa(xmlContigencia, xmlProcRet);
+                    string cnpj;
+                    try
+                    {
+                        doc1.InnerXml = BraroLio.GeraXmlNfe.geraFormatoRemessa(xmlContigencia, xmlProcRet);
 
-                    XmlNode node = doc1.GetElementsByTagName("emit")[0];
-                    string cnpj = node.FirstChild.InnerText;
+                        XmlNode node = doc1.GetElementsByTagName("emit")[0];
+                        cnpj = node.FirstChild.InnerText;
+                    }
+                    catch (Exception erroXml)
+                    {
+                        BraroLio.Logs.addLog("ThreadEnviaNfeEmailDestinatario", "enviaNotasOneLogin()", erroXml.Message, idnota);
+                        continue;
+                    }
 
                     BraroLio.Certificado cert = BraroLio.Configs.getConfigCNPJ(cnpj);
 
@@ -317,9 +346,20 @@ namespace WeldeRen
                 // value overflows int.
                 Thread.Sleep(c.minutosEnvioEmails_ * 60 * 1000);
             }
+            catch (ThreadInterruptedException)
+            {
+            }
             catch (Exception erro)
             {
+                // An error ends the pass; the loop starts again after a pause.
                 BraroLio.Logs.addLog("ThreadEnviaNfeEmailDestinatario", "enviaNotasOneLogin()", erro.Message, idnota);
+                try
+                {
+                    Thread.Sleep(20000);
+                }
+                catch (ThreadInterruptedException)
+                {
+                }
             }
             finally
             {
