@@ -341,6 +341,7 @@ namespace WeldeRen
                     string statusCode = "";
                     string statusText = "";
                     string Correcao = "";
+                    bool recebido = false;
 
                     if (c.removeArqTemps_)
                         File.Delete(c.dirInput_ + "\\" + xmlr + ".bck");
@@ -350,6 +351,7 @@ namespace WeldeRen
                         NumeroLote = receiveRetorn.GetElementsByTagName("NumeroLote")[0].InnerText;
                         DataRecebimento = receiveRetorn.GetElementsByTagName("DataRecebimento")[0].InnerText;
                         protocolo = receiveRetorn.GetElementsByTagName("Protocolo")[0].InnerText;
+                        recebido = true;
                         // At this point the batch has only been received, not processed. It is
                         // logged with status "4" and the protocol is stored in the
                         // verification-code position.
@@ -367,6 +369,10 @@ namespace WeldeRen
                     }
                     catch
                     {
+                        // An accepted batch is not sent again: its input file is removed and the
+                        // error goes to the outer catch to be logged.
+                        if (recebido) { File.Delete(r); throw; }
+
                         statusCode = receiveRetorn.GetElementsByTagName("Codigo")[0].InnerText;
                         statusText = receiveRetorn.GetElementsByTagName("Mensagem")[0].InnerText;
                         Correcao = receiveRetorn.GetElementsByTagName("Correcao")[0].InnerText;
