@@ -95,6 +95,9 @@ namespace Tests
         [Fact]
         public void IniciarPrintsTheNotesTheLetterAndTheServiceNoteAndMarksThem()
         {
+            // A note whose XML can't be read comes first; it stays unprinted and the rest are printed.
+            Harness.Exec("INSERT INTO NOTAS (IDNOTA, XMLNOTA, XMLASSINADO, CSTAT) VALUES (?, '<NFe/>', '<NFe/>', 100)",
+                "#NFe352401" + Cnpj + "550010000000001123456780");
             string nfe = Nota(1, "55"), nfce = Nota(2, "65"), chave = nfe.Substring(4), evento = "ID110110" + chave + "01";
             Harness.Exec("INSERT INTO impressora_especifica (IDNOTA, IMPRESSORA, COPIAS) VALUES (?, 'Balcao', 1)", nfce);
             Harness.Exec("INSERT INTO CARTA_CORRECAO (IDNOTA, IDEVENTO, DATA_ENVIO, XMLASSINADO, XMLRETORNO, CSTAT_CC) VALUES (?,?,?,?,?,135)", chave, evento, DateTime.Now,

@@ -108,14 +108,14 @@ namespace Tests
         [Fact]
         public void ProcurarListsTodaysManifestsByKeyStatusAndPlate()
         {
-            string a = Mdfe(1, "001", "EM DIGITAÇÃO"), b = Mdfe(2, "100", "Autorizado o uso do MDF-e", "XYZ9876");
+            string a = Mdfe(1, "001", "EM DIGITAÇÃO"), b = Mdfe(2, "100", "Autorizado o uso do MDF-e", "XYZ9876"), c = Mdfe(3, "001", "EM DIGITAÇÃO", null);
             Harness.Exec("INSERT INTO veiculos (nome, placa, tara, tprod, tpcar, uf) VALUES ('CARRETA JANELA', 'XYZ9876', 9000, '03', '02', 'SP')");
             Programa(main =>
             {
                 ListView l = Procura(main, Prefixo);
-                Assert.Equal(new[] { a + " ABC-1234 001", b + " XYZ-9876 100" },
+                Assert.Equal(new[] { a + " ABC-1234 001", b + " XYZ-9876 100", c + "  001" },
                     l.Items.Cast<ListViewItem>().Select(i => i.Text + " " + i.SubItems[3].Text + " " + i.SubItems[4].Text).OrderBy(x => x));
-                Assert.Equal("Total MDFe - 2", Janelas.Campo<Label>(main, "lblTotalNotas").Text);
+                Assert.Equal("Total MDFe - 3", Janelas.Campo<Label>(main, "lblTotalNotas").Text);
 
                 Janelas.Campo<CheckBox>(main, "chkStatusMdf").Checked = true;
                 Assert.Contains("Autorizado o uso do MDF-e", Janelas.Campo<ComboBox>(main, "cmbStatusMdf").Items.Cast<string>());

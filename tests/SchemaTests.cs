@@ -10,10 +10,10 @@ namespace Tests
     {
         const string Chave = "35240111222333000181550010000000021123456784";
 
-        static XmlDocument NotaDoTxt()
+        static XmlDocument NotaDoTxt(string nota = null)
         {
             string txt = Path.Combine(Path.GetTempPath(), "NFE" + Chave + ".txt");
-            File.WriteAllText(txt, ServiceNfeTests.NotaTxt(Chave));
+            File.WriteAllText(txt, nota ?? ServiceNfeTests.NotaTxt(Chave));
             string nome = new ConvertLayoutTxtToXml().convertTxtNfeToXml(txt);
             string arquivo = Path.Combine(Harness.In, nome);
             var doc = new XmlDocument();
@@ -35,6 +35,17 @@ namespace Tests
             string erros = new ValidadorSchemaXML().validaXML_NFE2(nota.OuterXml);
             Assert.NotNull(erros);
             Assert.Contains("natOp", erros);
+        }
+
+        [Fact]
+        public void NotaWithAFormattedPhoneAndAReducedIcms51BaseIsValid()
+        {
+            string txt = ServiceNfeTests.NotaTxt(Chave).Replace("|BRASIL|\r\nE|", "|BRASIL|(11) 3333-4444|\r\nE|")
+                .Replace("N02|0|00|3|10.00|18.00|1.80||", "N07|0|51|3|10.00|10.00|18.00|1.80|0.00|0.00|1.80||||");
+            XmlDocument nota = NotaDoTxt(txt);
+            Assert.Null(new ValidadorSchemaXML().validaXML_NFE2(nota.OuterXml));
+            Assert.Equal("1133334444", nota.GetElementsByTagName("enderEmit")[0]["fone"].InnerText);
+            Assert.Equal("10.00", nota.GetElementsByTagName("pRedBC")[0].InnerText);
         }
 
         [Fact]

@@ -51,21 +51,30 @@ namespace Tests
         public void ConvertTxtXmlTurnsAnNfsTxtIntoItsRpsBatch()
         {
             string lote = rnd.Next(100000000, 999999999).ToString(), xml = InFile(lote + "-nfsAPG.xml");
+            string outro = rnd.Next(100000000, 999999999).ToString(), xmlOutro = InFile(outro + "-nfsAPG.xml");
             using (Setting(29, "True"))
             {
                 string txt = Drop("PS_NFe" + lote + ".txt", NfsTxt(lote));
                 Assert.True(RunPass(ThreadConvertTxtXml.initConvertTxtXML, () => File.Exists(xml) && !File.Exists(txt)));
+                txt = Drop("PS_NFe" + outro + ".txt", NfsTxt(outro));
+                Assert.True(RunPass(ThreadConvertTxtXml.initConvertTxtXML, () => File.Exists(xmlOutro) && !File.Exists(txt)));
             }
             try
             {
                 var x = new XmlDocument();
                 x.Load(xml);
+                var y = new XmlDocument();
+                y.Load(xmlOutro);
+                const string tc = "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd";
+                string numeroLote = x.GetElementsByTagName("NumeroLote", tc)[0].InnerText;
+                Assert.Matches("^[0-9]{1,15}$", numeroLote);
+                Assert.NotEqual(numeroLote, y.GetElementsByTagName("NumeroLote", tc)[0].InnerText);
                 Assert.Equal("EnviarLoteRpsEnvio", x.DocumentElement.LocalName);
                 Assert.Equal(lote, x.GetElementsByTagName("Numero", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd")[0].InnerText);
                 Assert.Equal("SERVICO DE TESTE", x.GetElementsByTagName("Discriminacao", "http://www.issnetonline.com.br/webserviceabrasf/vsd/tipos_complexos.xsd")[0].InnerText);
                 Assert.Equal(ServiceMailTests.Cliente, Query("SELECT EMAIL FROM NFS_EMAIL WHERE IDNOTA = ?", "#NFs" + lote)[0][0].ToString());
             }
-            finally { File.Delete(xml); }
+            finally { File.Delete(xml); File.Delete(xmlOutro); }
         }
 
         [Fact]

@@ -88,6 +88,15 @@ namespace Tests
         static string IdInut(int ini, int fin, int serie = 1) => "35" + DateTime.Now.ToString("yy") + Cnpj + "55" + serie.ToString("D3") + ini.ToString("D9") + fin.ToString("D9");
 
         [Fact]
+        public void ConvertTxtXmlOutlivesAMissingInputFolder()
+        {
+            Exception erro = null;
+            using (Setting(0, Path.Combine(Run, "sem-pasta")))
+                RunPass(() => { try { ThreadConvertTxtXml.initConvertTxtXML(); } catch (Exception e) { erro = e; } }, () => erro != null, 3);
+            Assert.Null(erro);
+        }
+
+        [Fact]
         public void ConvertTxtXmlTurnsCancellationCceAndVoidingTxtsIntoTheirRequests()
         {
             string chave = NovaChave(), outra = NovaChave();
@@ -218,7 +227,9 @@ namespace Tests
         [Fact]
         public void NotasPendentesAsksAgainForTheReceiptOfAPendingNote()
         {
-            string chave = NovaChave(), nRec = "351" + rnd.Next(100000000, 999999999) + "000";
+            string chave = NovaChave(), nRec = "351" + rnd.Next(100000000, 999999999) + "000", vazia = NovaChave();
+            // A pending note without its XML comes first; it is skipped and the next one is still asked for.
+            Exec("INSERT INTO NOTAS (IDNOTA, XMLNOTA, CSTAT, XMOTIVO, NREC) VALUES (?, '', 105, 'Lote em processamento', ?)", "#NFe" + vazia, nRec);
             Exec("INSERT INTO NOTAS (IDNOTA, XMLNOTA, CSTAT, XMOTIVO, NREC) VALUES (?, ?, 105, 'Lote em processamento', ?)", "#NFe" + chave,
                 "<NFe xmlns=\"http://www.portalfiscal.inf.br/nfe\"><infNFe Id=\"NFe" + chave + "\" versao=\"4.00\"/></NFe>", nRec);
             string pedRec = InFile(chave + "-ped-rec.xml");
@@ -233,7 +244,7 @@ namespace Tests
             finally
             {
                 File.Delete(pedRec);
-                Exec("DELETE FROM NOTAS WHERE IDNOTA = ?", "#NFe" + chave);
+                Exec("DELETE FROM NOTAS WHERE IDNOTA IN (?, ?)", "#NFe" + chave, "#NFe" + vazia);
             }
         }
 

@@ -64,9 +64,11 @@ namespace Tests
         public void CancelamentoSendsTheCancellationEvent()
         {
             string chave = Autorizado();
-            Assert.Null(dbMDFE.setMDfToCancelamento(chave, "CANCELAMENTO DE TESTE DO MANIFESTO"));
+            Assert.Null(dbMDFE.setMDfToCancelamento(chave, "CANCELAMENTO DE TESTE: CARGA & DESCARGA"));
             Assert.True(Harness.RunPass(ThreadCancelamentoMDF.initCancelamentoMDF, () => CStat(chave) == "101"));
-            Assert.Contains("110111", Harness.Query("SELECT evcancmdfe FROM mdfe WHERE id = ?", chave)[0]["evcancmdfe"].ToString());
+            string evento = Harness.Query("SELECT evcancmdfe FROM mdfe WHERE id = ?", chave)[0]["evcancmdfe"].ToString();
+            Assert.Contains("110111", evento);
+            Assert.Contains("CARGA &amp; DESCARGA", evento);
         }
 
         [Fact]

@@ -58,6 +58,22 @@ namespace Tests
         }
 
         [Fact]
+        public void GravarKeepsTheWindowOpenWithoutAProtocolOrAValidPort()
+        {
+            Button gravar = Janela.Campo<Button>(tela, "btnGravar");
+            ComboBox protocolo = Janela.Campo<ComboBox>(tela, "cmbProtocolo");
+            protocolo.SelectedIndex = -1;
+            Assert.Contains("Selecione o Protocolo do Banco", Janela.Responde(() => gravar.PerformClick()));
+            Assert.Equal(DialogResult.None, tela.DialogResult);
+
+            protocolo.SelectedIndex = 0;
+            Janela.Campo<TextBox>(tela, "ePorta").Text = "33O6";
+            Assert.Contains("Informe uma porta válida", Janela.Responde(() => gravar.PerformClick()));
+            Assert.Equal(DialogResult.None, tela.DialogResult);
+            Assert.False(tela.IsDisposed);
+        }
+
+        [Fact]
         public void TestarConexaoReachesTheDatabase()
         {
             var msgs = Janela.Responde(() => Janela.Clica(tela, "btnTestarConexao_Click"));
