@@ -526,7 +526,6 @@ namespace WeldeRen
                     int nNFIni = Convert.ToInt32(view[i]["Num_NotaIni"].ToString());
                     int nNFFin = Convert.ToInt32(view[i]["Num_NotaFim"].ToString());
                     String Justificativa = oCFeConvert.RemoveCaracteresInvalidos(view[i]["Des_Xtexto"].ToString());
-                    String now = DateTime.Now.Year.ToString();
                     // The text is cleaned a second time, already cleaned on the line above.
                     Justificativa = oCFeConvert.RemoveCaracteresInvalidos(Justificativa);
                     cert = Configs.getConfigCNPJ(num_cnpj);
