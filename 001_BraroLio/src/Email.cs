@@ -165,7 +165,7 @@ namespace BraroLio
                     // The pattern is "<serie>-<nNF>*.pdf". With serie "1" and nNF "12" it picks
                     // "1-12.pdf" and "1-12_a.pdf", but not "1-123.pdf", because names with a digit
                     // right after the number are filtered out.
-                    String [] boletos = Directory.GetFiles(conf.dirEnviaBoletosEmail_,serie + "-" + nNF +"*.pdf").Where(f => Path.GetFileName(f).Length <= (serie + "-" + nNF).Length || !Char.IsDigit(Path.GetFileName(f)[(serie + "-" + nNF).Length])).ToArray();
+                    String [] boletos = boletosDaNota(conf.dirEnviaBoletosEmail_, serie, nNF);
                     foreach (String n in boletos)
                     {
                         String nomeBoleto = Path.GetFileName(n);
@@ -362,7 +362,7 @@ namespace BraroLio
                 if (conf.enviaBoletosEmail_ && Directory.Exists(conf.dirEnviaBoletosEmail_)
                     && serie.Trim().Length > 0 && nNF.Trim().Length > 0)
                 {
-                    String[] boletos = Directory.GetFiles(conf.dirEnviaBoletosEmail_, serie + "-" + nNF + "*.pdf").Where(f => Path.GetFileName(f).Length <= (serie + "-" + nNF).Length || !Char.IsDigit(Path.GetFileName(f)[(serie + "-" + nNF).Length])).ToArray();
+                    String[] boletos = boletosDaNota(conf.dirEnviaBoletosEmail_, serie, nNF);
                     foreach (String n in boletos)
                     {
                         String nomeBoleto = Path.GetFileName(n);
@@ -561,6 +561,16 @@ namespace BraroLio
                 Logs.addLog("Email", "sendMailCCeMailBee()", ex.Message, idNota + "\n" + destinatario);
                 return false;
             }
+        }
+
+        /// <summary>
+        /// The note's bank slips, "<serie>-<nNF>*.pdf", less the names where a digit follows the
+        /// number, such as "1-123.pdf" for note 12.
+        /// </summary>
+        private static String[] boletosDaNota(String dir, String serie, String nNF)
+        {
+            String prefixo = serie + "-" + nNF;
+            return Directory.GetFiles(dir, prefixo + "*.pdf").Where(f => Path.GetFileName(f).Length <= prefixo.Length || !Char.IsDigit(Path.GetFileName(f)[prefixo.Length])).ToArray();
         }
 
         //Função de monta Nota HTML
