@@ -1231,7 +1231,10 @@ namespace SybeRa
         private void correçõesDeContigênciaToolStripMenuItem_Click(object sender, EventArgs e)
         {
             String input = Interaction.InputBox("Informe a Senha", "Recurso restrito", "", 100, 100);
-            if (input.Equals("SENHA_RESTRITA"))
+            // The password is the senhaRestrita setting of SybeRa.exe.config, read from beside this
+            // program whichever process hosts it.
+            String senha = System.Configuration.ConfigurationManager.OpenExeConfiguration(typeof(fMonitorPrincipal).Assembly.Location).AppSettings.Settings["senhaRestrita"].Value;
+            if (input.Equals(senha))
             {
                 BraroLio.fCorrigeContigencia f = new BraroLio.fCorrigeContigencia();
                 f.ShowDialog();
