@@ -162,6 +162,14 @@ namespace Tests
             string auxiliar = Path.Combine(Harness.Bin, nota + "danfe.xml");
             Assert.Contains("<protocolonfe>135240000900002</protocolonfe>", File.ReadAllText(auxiliar));
             File.Delete(auxiliar);
+
+            // A note whose protocol return was never stored prints from its own XML.
+            Harness.Exec("UPDATE NOTAS SET XMLPROCRET = NULL WHERE IDNOTA = ?", nota);
+            antes = LinhasLog(nota);
+            Janela.Clica(tela, "btnImprimir_Click");
+            Assert.True(Espera(() => LinhasLog(nota) > antes), "unidanfe ran without a protocol");
+            Assert.DoesNotContain("<protocolonfe>", File.ReadAllText(auxiliar));
+            File.Delete(auxiliar);
         }
 
         [Fact]
@@ -218,6 +226,9 @@ namespace Tests
             string proc = File.ReadAllText(Path.Combine(dir, nota.Substring(1) + "-procNfe.xml"));
             Assert.Contains("<nfeProc", proc);
             Assert.Contains("<nProt>135240000900006</nProt>", proc);
+
+            Janela.Responde(() => Janela.Clica(tela, "menuFormatoSpeed_Click"));
+            Assert.StartsWith("<NFe", File.ReadAllText(Path.Combine(dir, nota.Substring(1) + ".xml")));
         }
 
         [Fact]

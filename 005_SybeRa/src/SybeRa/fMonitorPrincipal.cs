@@ -429,7 +429,7 @@ namespace SybeRa
                     // When a protocol return is stored, the printed file is the signed note merged
                     // with it by geraFormatoRemessa. Otherwise the stored note XML is printed
                     // alone.
-                    if (BraroLio.dbNfe.getXmlProcRetbyIDNota(nota, c) == null)
+                    if (String.IsNullOrEmpty(BraroLio.dbNfe.getXmlProcRetbyIDNota(nota, c)))
                         xmlConteudo = BraroLio.dbNfe.getXmlNotabyIDNota(nota, c);
                     else
                         xmlConteudo = BraroLio.GeraXmlNfe.geraFormatoRemessa(BraroLio.dbNfe.getXmlAssinadoNotabyIDNota(nota, c), BraroLio.dbNfe.getXmlProcRetbyIDNota(nota, c));
@@ -540,7 +540,7 @@ namespace SybeRa
                     XmlDocument protocolo = new XmlDocument();
                     // The protocol number goes into the auxiliary file only when a protocol return
                     // is stored.
-                    if (xmlProt.Trim().Length > 0)
+                    if (xmlProt != null && xmlProt.Trim().Length > 0)
                     {
                         
                         protocolo.InnerXml = xmlProt;
@@ -1086,7 +1086,7 @@ namespace SybeRa
                         {
                             dirToSave_ = dirToSave_ + "\\" + lstNotas.Items[i].SubItems[0].Text.Replace("#", "") + ".xml";
 
-                            String file = lstNotas.Items[i].SubItems[7].Text.Trim();
+                            String file = BraroLio.dbNfe.getXmlAssinadoNotabyIDNota(lstNotas.Items[i].Text, BraroLio.registros.getConfs()).Trim();
                             int cc = file.IndexOf("<NFe");
 
                             file = file.Substring(cc, file.Length - cc);
