@@ -29,6 +29,7 @@ namespace Tests
         {
             XmlDocument nota = NotaDoTxt();
             Assert.Null(new ValidadorSchemaXML().validaXML_NFE2(nota.OuterXml));
+            Assert.Null(new ValidadorSchemaXML().validaXML_NFE(nota.OuterXml));
 
             XmlNode natOp = nota.GetElementsByTagName("natOp")[0];
             natOp.ParentNode.RemoveChild(natOp);

@@ -182,14 +182,21 @@ namespace BraroLio
                 XmlNodeList eleNFe = dadosxml.GetElementsByTagName("infNFe");
                 string versao = eleNFe[0].Attributes["versao"].InnerText;
                 XmlSchemaSet schemaSet = new XmlSchemaSet();
-                // Only 2.00 is told apart here; every other version, 4.00 included, is checked
-                // against the 3.10 schemas.
+                // 2.00 and 4.00 have their own schemas; every other version is checked against
+                // the 3.10 schemas.
                 if (versao.Equals("2.00"))
                 {
                     schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\nfe_v2.00.xsd");
                     schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\leiauteNFe_v2.00.xsd");
                     schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\enviNFe_v2.00.xsd");
                     schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\tiposBasico_v1.03.xsd");
+                }
+                else if (versao.Equals("4.00"))
+                {
+                    schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\nfe_v4.00.xsd");
+                    schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\leiauteNFe_v4.00.xsd");
+                    schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\enviNFe_v4.00.xsd");
+                    schemaSet.Add("http://www.portalfiscal.inf.br/nfe", Application.StartupPath + "\\schemas\\tiposBasico_v4.00.xsd");
                 }
                 else
                 {

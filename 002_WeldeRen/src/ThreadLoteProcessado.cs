@@ -163,8 +163,8 @@ namespace WeldeRen
                                 {
                                     ValidadorSchemaXML validador = new ValidadorSchemaXML();
                                     validacao = validador.validaXML_NFE(XMLNfe);
-                                    validacao = validacao.Trim();
-                                    validacao = validacao.Replace('\n', ' ');
+                                    validacao = validacao?.Trim();
+                                    validacao = validacao?.Replace('\n', ' ');
                                 }
                             }
 
