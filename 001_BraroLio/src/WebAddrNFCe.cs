@@ -250,9 +250,7 @@ namespace BraroLio
                     {
                         case 10: return "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeAutorizacao3?wsdl";
                         case 11: return "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeRetAutorizacao3?wsdl";
-                        // This testing entry points at the production host, unlike its neighbours
-                        // in the same branch.
-                        case 12: return "https://nfce.fazenda.pr.gov.br/nfce/NFeInutilizacao3?wsdl";
+                        case 12: return "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeInutilizacao3?wsdl";
                         case 13: return "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeConsulta3?wsdl";
                         case 14: return "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeStatusServico3?wsdl";
                         case 16: return "https://homologacao.nfce.fazenda.pr.gov.br/nfce/NFeRecepcaoEvento?wsdl";
@@ -275,14 +273,12 @@ namespace BraroLio
                 {
                     switch (tipo)
                     {
-                        // These production entries for PE use the nfcehomolog host, while most
-                        // entries in the testing branch below use the production host.
-                        case 10: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeAutorizacao";
-                        case 11: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeRetAutorizacao";
-                        case 12: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeInutilizacao2";
-                        case 13: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeConsulta2";
-                        case 14: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeStatusServico2";
-                        case 16: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/RecepcaoEvento";
+                        case 10: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeAutorizacao";
+                        case 11: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeRetAutorizacao";
+                        case 12: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeInutilizacao2";
+                        case 13: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeConsulta2";
+                        case 14: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeStatusServico2";
+                        case 16: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/RecepcaoEvento";
                         case 401: return "AAAAAAAAAAAAAAAAAAAAAAAAA";
                         case 402: return "AAAAAAAAAAAAAAAAAAAAAAAAA";
                         case 403: return "AAAAAAAAAAAAAAAAAAAAAAAAA";
@@ -296,11 +292,11 @@ namespace BraroLio
                     switch (tipo)
                     {
                         case 10: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeAutorizacao";
-                        case 11: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeRetAutorizacao";
-                        case 12: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeInutilizacao2";
-                        case 13: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeConsulta2";
-                        case 14: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/NfeStatusServico2";
-                        case 16: return "https://nfce.sefaz.pe.gov.br/nfce-ws/services/RecepcaoEvento";
+                        case 11: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeRetAutorizacao";
+                        case 12: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeInutilizacao2";
+                        case 13: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeConsulta2";
+                        case 14: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/NfeStatusServico2";
+                        case 16: return "https://nfcehomolog.sefaz.pe.gov.br/nfce-ws/services/RecepcaoEvento";
                         case 401: return "AAAAAAAAAAAAAAAAAAAAAAAAA";
                         case 402: return "AAAAAAAAAAAAAAAAAAAAAAAAA";
                         case 403: return "AAAAAAAAAAAAAAAAAAAAAAAAA";
