@@ -76,7 +76,7 @@ namespace WeldeRen
                         }
                         else
                         {
-                            url = "https://www1.nfe.fazenda.gov.br/NFeDistribuicaoDFe/NFeDistribuicaoDFe.asmx";
+                            url = "https://hom.nfe.fazenda.gov.br/NFeDistribuicaoDFe/NFeDistribuicaoDFe.asmx";
                         }
 
                         ws.PreAuthenticate = true;
