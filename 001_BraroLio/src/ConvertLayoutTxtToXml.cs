@@ -2712,6 +2712,8 @@ namespace BraroLio
               TrataTabEXPORTA(ref xd, ref txtNota);
             else if (tag.Equals("compra"))
               TrataTabCOMPRA(ref xd, ref txtNota);
+            else if (tag.Equals("infadprod") && !xd.IsEmptyElement)
+              txtNota = txtNota.Insert(txtNota.IndexOf("|\r\n", txtNota.LastIndexOf("\r\nH|")), lerValorTag(xd).Replace("\n", ""));
           }
           xd.Read();
         }
@@ -3946,8 +3948,8 @@ namespace BraroLio
       string vUnTrib = "", vFrete = "", vSeg = "", vDesc = "";
       string tag = "";
 
-      // The H line uses attributes of det. infAdProd is read as an attribute and falls back to ""
-      // when absent.
+      // The H line uses attributes of det. infAdProd is an element after imposto, so the main loop
+      // fills it into this line when it comes; the attribute read here falls back to "".
       string nItem = xd.GetAttribute("nItem");
       string infAdProd = xd.GetAttribute("infAdProd");
       if (infAdProd == null)
