@@ -232,12 +232,20 @@ namespace Tests
         [Fact]
         public void ManifestaDestinatarioRegistersTheAcknowledgement()
         {
-            string chave = Destinada();
-            Manifesta(chave);
-            var row = ResNfe(chave);
-            Assert.Equal("4", row["CSITCONF"].ToString());
-            Assert.Equal("135", row["CSTATCIENCIA"].ToString());
-            Assert.Contains("<tpEvento>210210</tpEvento>", row["XMLCIENCIA"].ToString());
+            // An older pending row of a CNPJ without configuration fails alone.
+            string semConfig = new string('0', 44);
+            Exec("DELETE FROM RESNFE WHERE CHNFE = ?", semConfig);
+            Exec("INSERT INTO RESNFE (CNPJ, CHNFE, CSITCONF, CSITCONFEMCURSO) VALUES ('00000000000000', ?, 0, 4)", semConfig);
+            try
+            {
+                string chave = Destinada();
+                Manifesta(chave);
+                var row = ResNfe(chave);
+                Assert.Equal("4", row["CSITCONF"].ToString());
+                Assert.Equal("135", row["CSTATCIENCIA"].ToString());
+                Assert.Contains("<tpEvento>210210</tpEvento>", row["XMLCIENCIA"].ToString());
+            }
+            finally { Exec("DELETE FROM RESNFE WHERE CHNFE = ?", semConfig); }
         }
 
         [Fact]
@@ -256,6 +264,17 @@ namespace Tests
             Assert.Equal("True", row["XMLSALVO"].ToString());
             Assert.NotEqual(DBNull.Value, row["DATADOWNLOAD"]);
             Assert.Equal("210210", Query("SELECT TPEVENTO FROM RESMANIFESTO WHERE CHNFE = ?", chave)[0][0].ToString());
+        }
+
+        [Fact]
+        public void ConvertNfeToTxtKeepsTheItemsAdditionalInformation()
+        {
+            string chave = ServiceNfeTests.NovaChave(), txt = Path.Combine(Path.GetTempPath(), "NFE" + chave + ".txt");
+            File.WriteAllText(txt, ServiceNfeTests.NotaTxt(chave).Replace("\r\nH|1|\r\n", "\r\nH|1|LOTE 7 VALIDADE 2025|\r\n"));
+            string xml = Path.Combine(In, new ConvertLayoutTxtToXml().convertTxtNfeToXml(txt));
+            new ConvertLayoutTxtToXml().convertNfeToTxt(xml, txt);
+            File.Delete(xml);
+            Assert.Contains("H|1|LOTE 7 VALIDADE 2025|", File.ReadAllLines(txt));
         }
 
         /// <summary>A table of the integration database.</summary>

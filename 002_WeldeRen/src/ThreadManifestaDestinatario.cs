@@ -29,7 +29,7 @@ namespace WeldeRen
         /// Runs one pass: it sends a signed recipient event for every resnfe row whose
         /// csitconfemcurso is not -1, then stores the outcome. Both the success path and the error
         /// path set csitconfemcurso back to -1, so a row is sent once per request and is not
-        /// retried automatically.
+        /// retried automatically; only a row that throws stays pending for the next pass.
         /// </summary>
         public static void initManifesta()
         {
@@ -52,6 +52,8 @@ namespace WeldeRen
                 {
                     for (int intPont = 0; (intPont < dataView.Count); intPont++)
                     {
+                        try
+                        {
                         string cnpjDestino = dataView[intPont]["cnpj"].ToString();
                         chaveNfe = dataView[intPont]["chnfe"].ToString();
                         string csitconf = dataView[intPont]["csitconfemcurso"].ToString();
@@ -276,6 +278,16 @@ namespace WeldeRen
                             /*Erro no evento, mudar a situaçao da nota par -1*/
                             updateResNfeErroEvento(chaveNfe, DateTime.Now, csitconf.ToString(),
                                                 codResEnvio.ToString(), motivoResEnvio);
+                        }
+                        }
+                        catch (System.Threading.ThreadInterruptedException)
+                        {
+                            throw;
+                        }
+                        catch (System.Exception exRow)
+                        {
+                            // The rows after a failing one are still sent in this pass.
+                            Logs.addLog("ThreadManifestaDestinatario", "initThread()", exRow.Message, chaveNfe);
                         }
                     }
                 }
