@@ -45,11 +45,12 @@ namespace WeldeRen
             BraroLio.ConvertLayoutTxtToXml conv = new BraroLio.ConvertLayoutTxtToXml();
 
             XmlDocument resDocDownload = new XmlDocument();
+            BraroLio.Mysql m = null;
 
             try
             {
                 c = BraroLio.Configs.getConfs();
-                BraroLio.Mysql m = new BraroLio.Mysql(c.servidor_, Convert.ToString(c.portaBanco_), c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
+                m = new BraroLio.Mysql(c.servidor_, Convert.ToString(c.portaBanco_), c.banco_, c.usuario_, c.senha_, c.protocoloBanco_);
 
                 // Rows leave this query only when datadownload is set, which only
                 // updateSucessDownloadNFe does; a row that never yields a document is asked for
@@ -132,8 +133,8 @@ namespace WeldeRen
                                 // updateSucessDownloadNFe strips it before matching chnfe.
                                 string chave = docProc.GetElementsByTagName("infNFe")[0].Attributes.GetNamedItem("Id").InnerText;
                                 updateSucessDownloadNFe(chave, 140, "Download disponibilizado", docProc.InnerXml.ToString(), docProc.InnerXml.ToString(), docProc.InnerXml.ToString());
-                                // -1 matches no manifest status, so with option 2 (both) no
-                                // document is saved to disk.
+                                // Option 2 (both) saves a note whose status is either
+                                // acknowledgement (4) or confirmation (1).
                                 int situacaoManifestoSalvarNota = -1;
                                 switch (c.tipoManifestoSalvaNotaDetinadaAutomaticamente_)
                                 {
@@ -141,7 +142,7 @@ namespace WeldeRen
                                         break;
                                     case 1: situacaoManifestoSalvarNota = 4;//CIENCIA
                                         break;
-                                    case 2://AMBOS
+                                    case 2: situacaoManifestoSalvarNota = BraroLio.NfeDestinada.getSitConfOfNFe(c, id) == 4 ? 4 : 1;//AMBOS
                                         break;
                                 }
 
@@ -171,7 +172,6 @@ namespace WeldeRen
                     }
                     dv.Dispose();
                 }
-                m.close();
             }
             catch (ThreadInterruptedException)
             {
@@ -181,18 +181,23 @@ namespace WeldeRen
                 BraroLio.Logs.addLog("ThreadDownloadNfeManifestada", "initThread()", e.Message, id);
                 Thread.Sleep(5000);
             }
+            finally
+            {
+                if (m != null)
+                    m.close();
+            }
         }
 
 
         /// <summary>
-        /// Asks the older download service for one key. chnfe stays empty, so both update calls
-        /// below match only rows whose chnfe is empty.
+        /// Asks the older download service for one key; the answer is recorded on the row of that
+        /// key and the note saved under it.
         /// </summary>
         public static void downloadNotasByIDNOTA(String idnota, String cnpj)
         {
             BraroLio.Configs c = null;
             BraroLio.Certificado cert = null;
-            string chnfe = "";//chave da nfe
+            string chnfe = idnota;//chave da nfe
 
             try
             {
@@ -339,12 +344,10 @@ namespace WeldeRen
                 OdbcCommand cmd = m.getStatement(sql);
                 cmd.Parameters.AddWithValue("@datadownload", DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 cmd.Parameters.AddWithValue("@cstatdownload", cstat);
-                // Strings go through the default code page and then ASCII, so any character
-                // outside ASCII is stored as a question mark.
-                cmd.Parameters.AddWithValue("@xmotivodownload", Encoding.ASCII.GetString(Encoding.Default.GetBytes(xMotivo)));
-                cmd.Parameters.AddWithValue("@xmldownload", Encoding.ASCII.GetString(Encoding.Default.GetBytes(xmlDownloadNFe)));
-                cmd.Parameters.AddWithValue("@procnfedownload", Encoding.ASCII.GetString(Encoding.Default.GetBytes(procnfedownload)));
-                cmd.Parameters.AddWithValue("@xmlretdownload", Encoding.ASCII.GetString(Encoding.Default.GetBytes(xmlretDownloadNFe)));
+                cmd.Parameters.AddWithValue("@xmotivodownload", xMotivo);
+                cmd.Parameters.AddWithValue("@xmldownload", xmlDownloadNFe);
+                cmd.Parameters.AddWithValue("@procnfedownload", procnfedownload);
+                cmd.Parameters.AddWithValue("@xmlretdownload", xmlretDownloadNFe);
                 // Upper-cases and drops NFE and #, so an Id like NFe plus 44 digits matches the
                 // bare key stored in chnfe.
                 cmd.Parameters.AddWithValue("@chnfe", chnfe.ToUpper().Replace("NFE", "").Replace("#", ""));
