@@ -1068,6 +1068,7 @@ namespace SybeRa
 
         private void menuFormatoSpeed_Click(object sender, EventArgs e)
         {
+            BraroLio.regConfig c = BraroLio.registros.getConfs();
             try
             {
                 if (lstNotas.Items.Count == 0)
@@ -1086,7 +1087,7 @@ namespace SybeRa
                         {
                             dirToSave_ = dirToSave_ + "\\" + lstNotas.Items[i].SubItems[0].Text.Replace("#", "") + ".xml";
 
-                            String file = BraroLio.dbNfe.getXmlAssinadoNotabyIDNota(lstNotas.Items[i].Text, BraroLio.registros.getConfs()).Trim();
+                            String file = BraroLio.dbNfe.getXmlAssinadoNotabyIDNota(lstNotas.Items[i].Text, c).Trim();
                             int cc = file.IndexOf("<NFe");
 
                             file = file.Substring(cc, file.Length - cc);
